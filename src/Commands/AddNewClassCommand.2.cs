@@ -1,0 +1,25 @@
+namespace SimileWorkbench.Commands
+{
+    /// <summary>
+    /// Always enabled; the parameter is ignored and the work is done by the view model's
+    /// addNewClass.
+    /// </summary>
+    public class AddNewClassCommand : WorkbenchCommand
+    {
+        public AddNewClassCommand(WorkbenchViewModel vm)
+            : base(vm)
+        {
+            
+        }
+
+        public override bool CanExecute(object parameter)
+        {
+            return true;
+        }
+
+        public override void Execute(object parameter)
+        {
+            _viewModel.addNewClass();
+        }
+    }
+}

@@ -1,0 +1,271 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Windows;
+using System.Windows.Forms;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace SimileWorkbench.Importer
+{
+    class JSONimporter
+    {
+        private Dictionary<String, Rule> _importedRules;
+        private readonly WorkbenchViewModel _parentViewModel;
+        private Dictionary<String, Enum> _importedEnums;
+        private Dictionary<String, ClassObject> _importedClassObjects;
+
+        public JSONimporter(WorkbenchViewModel vm)
+        {
+            _parentViewModel = vm;
+            _importedRules = new Dictionary<string, Rule>();
+            _importedEnums = new Dictionary<string, Enum>();
+            _importedClassObjects = new Dictionary<String, ClassObject>();
+        }
+
+        public Dictionary<string, Rule> ImportedRules
+        {
+            get { return _importedRules; }
+        }
+
+        public Dictionary<string, Enum> ImportedEnums
+        {
+            get { return _importedEnums; }
+        }
+
+        public Dictionary<string, ClassObject> ImportedClassObjects
+        {
+            get { return _importedClassObjects; }
+        }
+
+        public void clearImportedData()
+        {
+            _importedRules.Clear();
+            _importedEnums.Clear();
+            _importedClassObjects.Clear();
+        }
+
+        public bool importFromFile(String filename)
+        {
+            try
+            {
+                using (StreamReader reader = new StreamReader(filename))
+                {
+                    var jsonFile = reader.ReadToEnd();
+                    var stringreader = new StringReader(jsonFile);
+                    JsonReader readerJ = new JsonTextReader(stringreader);
+                    // The whole file must be a JSON array at the top level; any other root throws
+                    // and ends up in the catch below, and no class is imported.
+                    var jarray = JArray.Parse(jsonFile);
+                    var children = jarray.Children();
+
+                    // Each array element must be an object, since a non-object element makes the
+                    // cast throw and stops the loop at that point. Classes built before it stay
+                    // imported.
+                    foreach (JObject x in children)
+                    {
+                        createNewObject(x, true);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
+            // The result is true even when reading or parsing failed, so callers cannot learn from
+            // it whether anything was imported.
+            return true;
+        }
+
+        public List<Tuple<string, string>> parseJsonProperty(JProperty subValue)
+        {
+            JProperty x = subValue;
+            List<Tuple<string, string>> result = new List<Tuple<string, string>>();
+            var type = x.Value.Type.ToString();
+            switch (type)
+            {
+                case "String":
+                    {
+                        result.Add(new Tuple<string, string>(x.Name, x.Value.ToString()));
+                        break;
+                    }
+                case "Object":
+                    {
+                        JToken outJTok;
+                        var children = x.Children();
+                        foreach (JObject o in children)
+                        {
+                            outJTok = null;
+                            // Only a nested object that carries a "ClassName" key adds an entry;
+                            // the others are passed over.
+                            o.TryGetValue("ClassName", out outJTok);
+                            if (outJTok != null)
+                            {
+                                var className = outJTok.ToString();
+                                result.Add(new Tuple<string, string>("ClassName", className));
+                            }
+                        }
+                        break;
+                    }
+                default:
+                    {
+                        break;
+                    }
+            }
+            // Every token type ends up here, so a string value appears twice in the result: once
+            // from the case above and once here.
+            result.Add(new Tuple<string, string>(x.Name, x.Value.ToString()));
+            return result;
+        }
+
+        public List<Tuple<string, string>> parseJsonObject(JToken value)
+        {
+            List<Tuple<string, string>> result = new List<Tuple<string, string>>();
+            var children = value.Children();
+            foreach (var k in children)
+            {
+                JProperty y;
+                var g = k.GetType().ToString();
+                switch (g)
+                {
+                    case "Newtonsoft.Json.Linq.JProperty":
+                        {
+                            y = k as JProperty;
+                            if (y != null)
+                            {
+                                var type = y.Value.Type.ToString();
+                                switch (type)
+                                {
+                                    case "String":
+                                        {
+                                            result.Add(new Tuple<string, string>(y.Name, y.Value.ToString()));
+                                            break;
+                                        }
+                                    case "Object":
+                                        {
+                                            var children2 = k.Children();
+                                            foreach (JToken r in children2)
+                                            {
+                                                var res1 = parseJsonObject(r);
+                                                // The nested pairs are joined with "/" using the
+                                                // default tuple text, so pairs ("A","x") and
+                                                // ("B","y") become "(A, x)/(B, y)".
+                                                var res2 = string.Join("/", res1);
+                                                result.Add(new Tuple<string, string>("ClassObject", res2));
+                                            }
+                                            break;
+                                        }
+                                }
+                            }
+                            break;
+                        }
+                    // The type name is matched as a full string, so only exact JProperty and
+                    // JObject tokens are handled; arrays and other tokens are ignored.
+                    case "Newtonsoft.Json.Linq.JObject":
+                        {
+                            // a subobject without a property name
+                            var children2 = k.Children();
+                            foreach (JToken r in children2)
+                            {
+                                var res1 = parseJsonObject(r);
+                                var res2 = string.Join("/", res1);
+                                result.Add(new Tuple<string, string>("ClassObject", res2));
+                            }
+                            break;
+                        }
+                    default:
+                        {
+                            break;
+                        }
+                }
+            }
+            return result;
+        }
+
+        public ClassObject createNewObject(JObject objectValue, bool addToTree)
+        {
+            ClassObject co = null;
+            // A missing "ClassName" key makes the indexer return null, and ToString then throws,
+            // so every object passed in needs this key.
+            var className = objectValue["ClassName"].ToString();
+            if (className == "EntityType")
+            {
+                Console.WriteLine();
+            }
+            if (className != null)
+            {
+                co = new ClassObject(className, _parentViewModel.SimileClasses);
+            }
+
+            if (co != null)
+            {
+                foreach (var o in objectValue.Properties())
+                {
+                    var type = o.Value.Type.ToString();
+                    switch (type)
+                    {
+                        case "Array":
+                            {
+                                // The array is parsed again from its text, so the children are
+                                // copies and not the tokens of objectValue. Every element must be
+                                // an object or the cast throws.
+                                var propertyChildData = JArray.Parse(o.Value.ToString());
+                                foreach (JObject z in propertyChildData.Children())
+                                {
+                                    foreach (var c in z.Properties())
+                                    {
+                                        var childPropertyName = c.Name;
+                                        var childPropertyValue = c.Value.ToString();
+                                        var childType = c.Value.Type.ToString();
+                                        if (childType == "Object")
+                                        {
+                                            var cObject = (JObject) c.Value;
+                                            // An empty nested object is skipped. A non-empty one
+                                            // becomes a class but is not added to the imported
+                                            // classes, and the value it returns is discarded.
+                                            if (cObject.Count != 0)
+                                            {
+                                                createNewObject(cObject, false);
+                                            }
+                                        }
+                                        else if (childType == "String")
+                                        {
+                                            // JSON primitive names are mapped to the workbench's
+                                            // type names, for example "long" becomes "Integer" and
+                                            // "float" becomes "Double". Other strings are passed
+                                            // on as they stand, and are taken as class names.
+                                            if (childPropertyValue == "int" || childPropertyValue == "long")
+                                            {
+                                                childPropertyValue = "Integer";
+                                            }
+                                            else if (childPropertyValue == "boolean")
+                                            {
+                                                childPropertyValue = "Boolean";
+                                            }
+                                            else if (childPropertyValue == "double" || childPropertyValue == "float")
+                                            {
+                                                childPropertyValue = "Double";
+                                            }
+                                            // The mapped type goes first and the JSON key second,
+                                            // so the key is used as the property name.
+                                            co.addProperty(childPropertyValue, childPropertyName);
+                                        }
+                                        System.Console.WriteLine();
+                                    }
+                                }
+                                break;
+                            }
+                    }
+                }
+            }
+
+            // A later class with the same ClassName replaces the earlier entry rather than
+            // throwing.
+            if (addToTree)
+                _importedClassObjects[co.ClassName] = co;
+            return co;
+        }
+    }
+}

@@ -1,0 +1,152 @@
+namespace SimileWorkbench
+{
+    using System.ComponentModel;
+    using System.IO;
+    using System;
+
+    /// <summary>
+    /// One transition from FromState to ToState through a tactic, serialized in the text form built
+    /// by writeData.
+    /// </summary>
+    public class StateTransition : INotifyPropertyChanged
+    {
+        private string fromState = "";
+        private string toState = "";
+        /// <summary>
+        /// The tactic is fixed at construction and has no setter, so writeData needs it to be
+        /// non-null.
+        /// </summary>
+        private readonly Tactic transitionTactic;
+        private PropertyChangedEventHandler h;
+        private string tacticRef;
+
+        private string parentRuleName;
+
+        // this member is not displayed it is used by the UI
+        private string transitionTacticName = "";
+
+        public StateTransition(string fromState, string toState, Tactic tacticRef)
+        {
+            this.fromState = fromState;
+            this.toState = toState;
+            this.transitionTactic = tacticRef;
+        }
+
+        public string FromState
+        {
+            get { return this.fromState; }
+            set
+            {
+                this.fromState = value;
+                this.OnPropertyChanged("FromState");
+            }
+        }
+
+        public string ToState
+        {
+            get { return this.toState; }
+            set
+            {
+                this.toState = value;
+                this.OnPropertyChanged("ToState");
+            }
+        }
+
+        public Tactic TransitionTactic
+        {
+            get
+            {
+                return this.transitionTactic;
+            }
+        }
+
+        /// <summary>
+        /// This property is used by the UI, it is not serialized.  It is a friendly name for the
+        /// the tactic it references.
+        /// </summary>
+        public string TransitionTacticName
+        {
+            get
+            {
+                return transitionTacticName;
+            }
+            set
+            {
+                transitionTacticName = value;
+            }
+        }
+
+        public string ParentRuleName
+        {
+            get { return parentRuleName; }
+            set { parentRuleName = value; }
+        }
+
+        /// <summary>
+        /// Stores handlers with a compare-and-swap loop so that concurrent add or remove calls are
+        /// not lost. If another thread changes the field between the read and the swap, the loop
+        /// retries.
+        /// </summary>
+        public event PropertyChangedEventHandler PropertyChanged
+        {
+            add
+            {
+                PropertyChangedEventHandler handler = this.h;
+                PropertyChangedEventHandler comparand;
+                do
+                {
+                    comparand = handler;
+                    PropertyChangedEventHandler handler3 = (PropertyChangedEventHandler)Delegate.Combine(comparand, value);
+                    handler = System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref this.h, handler3, comparand);
+                }
+                while (handler != comparand);
+            }
+            remove
+            {
+                PropertyChangedEventHandler handler = this.h;
+                PropertyChangedEventHandler comparand;
+                do
+                {
+                    comparand = handler;
+                    PropertyChangedEventHandler handler3 = (PropertyChangedEventHandler)Delegate.Remove(comparand, value);
+                    handler = System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref this.h, handler3, comparand);
+                }
+                while (handler != comparand);
+            }
+        }
+
+        /// <summary>
+        /// Reads the field twice, so a handler removed on another thread between the check and the
+        /// call can still fire, or the call can hit null.
+        /// </summary>
+        public void OnPropertyChanged(string propertyName)
+        {
+            if (this.h != null)
+            {
+                this.h(this, new PropertyChangedEventArgs(propertyName));
+            }
+        }
+
+        /// <summary>
+        /// Builds the text in a string first and then writes it, so both overloads produce
+        /// identical output.
+        /// </summary>
+        public void writeData(ref StreamWriter writer, string ruleName)
+        {
+            string temp = "";
+            writeData(ref temp, ruleName);
+            writer.Write(temp);
+        }
+
+        /// <summary>
+        /// Appends one line, for example StateTransition( Parent = "R" FromState = "A" ToState =
+        /// "B" TransTac = "T" ). Values are not escaped, so a quote inside a name breaks the
+        /// quoting.
+        /// </summary>
+        public void writeData(ref String outputString, string ruleName)
+        {
+            outputString += "StateTransition(" + " " + "Parent" + " = \"" + ruleName + "\" " +
+                "FromState" + " = \"" + this.fromState + "\" " + "ToState" + " = \"" + this.ToState + "\" " + "TransTac" + " = \"" + this.transitionTactic.TacticName + "\" " + ")\n";
+        }
+    }
+}
