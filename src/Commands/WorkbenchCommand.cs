@@ -25,24 +25,4 @@ namespace SimileWorkbench.Commands
             _viewModel = vm;
         }
     }
-
-    class ImportJSONModelCommand : WorkbenchCommand
-    {
-        public ImportJSONModelCommand(WorkbenchViewModel vm) : base(vm)
-        {
-        }
-
-        /// <summary>
-        /// Always enabled; the import runs entirely in the view model.
-        /// </summary>
-        override public bool CanExecute(object parameter)
-        {
-            return true;
-        }
-
-        override public void Execute(object parameter)
-        {
-            _viewModel.importJSON();
-        }
-    }
 }

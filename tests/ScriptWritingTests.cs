@@ -1,0 +1,91 @@
+using SimileWorkbench;
+using Xunit;
+
+namespace SimileWorkbench.Tests
+{
+    public class ConditionTests
+    {
+        [Fact]
+        public void ConditionJoinsToTheNextAndTheLastClosesTheClause()
+        {
+            string output = "";
+            new Condition(3, 0, "speed", "5", null).writeData(ref output);
+            new Condition(6, -1, "state", "idle", null).writeData(ref output);
+            Assert.Equal("speed > 5 && state == idle )\n", output);
+        }
+
+        [Fact]
+        public void DisplayStringFollowsArgumentChanges()
+        {
+            Condition condition = new Condition(2, -1, "speed", "5", null);
+            condition.RightHandArgument = "10";
+            condition.ArgumentOperatorAsString = ">=";
+            Assert.Equal("speed >= 10", condition.DisplayString);
+        }
+    }
+
+    public class OperatorCodeTests
+    {
+        [Fact]
+        public void SymbolAndWordFormsShareOneCode()
+        {
+            Assert.Equal(0, Rule.getOperatorCodeFromString("&&"));
+            Assert.Equal(0, Rule.getOperatorCodeFromString("and"));
+            Assert.Equal(5, Rule.getOperatorCodeFromString(">="));
+            Assert.Equal(5, Rule.getOperatorCodeFromString("greater_than_or_equal"));
+            Assert.Equal(8, Rule.getOperatorCodeFromString("= str-compare"));
+        }
+
+        [Fact]
+        public void UnknownStringsAndOutOfRangeCodesGiveNoOperator()
+        {
+            Assert.Equal(-1, Rule.getOperatorCodeFromString("=>"));
+            Assert.Equal("None", Rule.getOperatorStringFromCode(-1));
+            Assert.Null(Rule.getOperatorStringFromCode(10));
+        }
+    }
+
+    public class TacticAndTransitionTests
+    {
+        [Fact]
+        public void MessageTacticLineCarriesMessageTypeParentAndDKFFields()
+        {
+            MessageTactic tactic = new MessageTactic("lookUp", "Hint", "Look up", null);
+            tactic.DKFStrategyHandler = "handler";
+            tactic.DKFKeyName = "key";
+            string output = "";
+            tactic.writeData(ref output, "Patrol");
+            Assert.Equal("Tactic ( KeyName = \"lookUp\" Message = \"Look up\" Type = Hint Parent = \"Patrol\" DKFStrategyHandler = \"handler\" DKFKeyName = \"key\" )\n", output);
+        }
+
+        [Fact]
+        public void AudioTacticLineCarriesAudio()
+        {
+            AudioTactic tactic = new AudioTactic("alarm", "Feedback", "siren", null);
+            string output = "";
+            tactic.writeData(ref output, "Patrol");
+            Assert.Equal("Tactic ( KeyName = \"alarm\" Audio = \"siren\" Type = Feedback Parent = \"Patrol\" DKFStrategyHandler = \"\" DKFKeyName = \"\" )\n", output);
+        }
+
+        [Fact]
+        public void TransitionLineNamesItsTactic()
+        {
+            StateTransition transition = new StateTransition("idle", "alert", new MessageTactic("lookUp", "Hint", "Look up", null));
+            string output = "";
+            transition.writeData(ref output, "Patrol");
+            Assert.Equal("StateTransition( Parent = \"Patrol\" FromState = \"idle\" ToState = \"alert\" TransTac = \"lookUp\" )\n", output);
+        }
+    }
+
+    public class MemberTests
+    {
+        [Fact]
+        public void MemberNamesHaveSpacesReplaced()
+        {
+            string output = "";
+            new ClassObjectMember("Integer", "max speed", null).writeData(ref output);
+            new EnumMember("Dark red", null).writeData(ref output);
+            Assert.Equal("\tInteger max_speed\n\tDark_red\n", output);
+        }
+    }
+}
