@@ -8,12 +8,12 @@ namespace SimileWorkbench
     public class LineSegment3DInfo
     {
         string _segmentName;
-        string _xStartName;
-        string _xEndName;
-        string _yStartName;
-        string _yEndName;
-        string _zStartName;
-        string _zEndName;
+        string _xStartName = "";
+        string _xEndName = "";
+        string _yStartName = "";
+        string _yEndName = "";
+        string _zStartName = "";
+        string _zEndName = "";
 
         readonly LineSegment3DInfoContainer _parentContainer;
 

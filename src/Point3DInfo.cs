@@ -8,9 +8,9 @@ namespace SimileWorkbench
     public class Point3DInfo
     {
         string pointName;
-        string xLocationName;
-        string yLocationName;
-        string zLocationName;
+        string xLocationName = "";
+        string yLocationName = "";
+        string zLocationName = "";
 
         readonly Point3DInfoContainer _parentContainer;
 

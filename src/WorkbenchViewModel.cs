@@ -1568,11 +1568,10 @@ namespace SimileWorkbench
                         this._newLeftHandArg = string.Format("\"function: {0}( {1}, {2}, {3} )\"", this._leftHandFunction, this._leftHandXParam, this._leftHandYParam, this._leftHandZParam);
                     else
                         this._newLeftHandArg = string.Format("\"function: {0}(( {1}, {2}, {3} )::{4}\"", this._leftHandFunction, this._leftHandXParam, this._leftHandYParam, this._leftHandZParam, this._leftHandReturnMember );
-                    // LeftHandZParam is not cleared here, although the right-hand branch clears
-                    // its Z parameter.
                     this.LeftHandFunction = "";
                     this.LeftHandXParam = "";
                     this.LeftHandYParam = "";
+                    this.LeftHandZParam = "";
                     this.LeftHandReturnMember = "";
                 }
                 else
@@ -2467,6 +2466,7 @@ namespace SimileWorkbench
         public void addNewEnum()
         {
             Enum newEnum = new Enum(this._simileEnums);
+            newEnum.EnumName = String.Format("unnamedEnum{0}", new Random().Next());
             this._simileEnums.Enums.Add(newEnum);
             this.SelectedEnum = newEnum;
             this.SelectedClassObject = null;
@@ -2541,7 +2541,7 @@ namespace SimileWorkbench
         public void addNewLineSegmentObject()
         {
             LineSegment3DInfo newSegmentObj = new LineSegment3DInfo(this._segmentContainer);
-            newSegmentObj.SegmentName = String.Format("unnamedPoint{0}", new Random().Next());
+            newSegmentObj.SegmentName = String.Format("unnamedSegment{0}", new Random().Next());
 
             this._segmentContainer.Segments.Add(newSegmentObj);
         }
