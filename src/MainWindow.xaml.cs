@@ -45,6 +45,9 @@ namespace SimileWorkbench {
 			} else if (result == MessageBoxResult.Yes) {
 				_viewModel.saveProject ();
 			}
+			if (!e.Cancel) {
+				Properties.Settings.Default.Save ();
+			}
 		}
 	}
 }

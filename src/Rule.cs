@@ -49,6 +49,7 @@ namespace SimileWorkbench
             // first.
             _ruleViewCollection.Add(_conditions);
             _ruleViewCollection.Add(_tactics);
+            _ruleViewCollection.Add(_nestedConcepts);
 
             _conditionsList = new ObservableCollection<Condition>();
             // Removing a condition from this flat list also removes it from its level's own list,
