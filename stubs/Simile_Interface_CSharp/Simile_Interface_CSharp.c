@@ -204,11 +204,6 @@ static void json_tokens(Text *out, const Parser *p, int a, int b, int unquote)
     free(joined.data);
 }
 
-static int same_token(const Parser *p, int i, const char *word)
-{
-    return p->tok[i].len == strlen(word) && memcmp(p->tok[i].start, word, p->tok[i].len) == 0;
-}
-
 /* The index of the first bracket token from i on, or -1 at the end. */
 static int next_bracket(const Parser *p, int i)
 {
@@ -277,6 +272,15 @@ static int block_end(const Parser *p, int open)
     return is(p, close, "}") ? close : -1;
 }
 
+/* The block after a block's name, from p->pos: sets *open to its '{' and returns its '}', or -1. */
+static int named_block(const Parser *p, int *open)
+{
+    *open = p->pos;
+    while (*open < p->count && !is_bracket(p, *open))
+        (*open)++;
+    return block_end(p, *open);
+}
+
 /* The end (exclusive) of the line that starts at token i, within [i, b). */
 static int line_end(const Parser *p, int i, int b)
 {
@@ -321,11 +325,8 @@ static int parse_instances(Parser *p)
    each line is a key and the rest of the line its value. */
 static int parse_named_lines(Parser *p, int kind, const char *const *keys, const char *const *names)
 {
-    int open = p->pos, close, i, k, first = 1;
+    int open, close = named_block(p, &open), i, k, first = 1;
     Text record = { 0 };
-    while (open < p->count && !is_bracket(p, open))
-        open++;
-    close = block_end(p, open);
     if (close < 0)
         return 0;
     text_str(&record, "{");
@@ -354,11 +355,8 @@ static int parse_named_lines(Parser *p, int kind, const char *const *keys, const
 /* Enum Name { Member ... } */
 static int parse_enum(Parser *p)
 {
-    int open = p->pos, close, i;
+    int open, close = named_block(p, &open), i;
     Text record = { 0 };
-    while (open < p->count && !is_bracket(p, open))
-        open++;
-    close = block_end(p, open);
     if (close < 0 || open == p->pos)
         return 0;
     text_str(&record, "{\"ObjectName\": ");
@@ -381,11 +379,8 @@ static int parse_enum(Parser *p)
    (a nested concept's object) is no definition and gives no record. */
 static int parse_object(Parser *p)
 {
-    int open = p->pos, close, i, statements;
+    int open, close = named_block(p, &open), i, statements;
     Text record = { 0 };
-    while (open < p->count && !is_bracket(p, open))
-        open++;
-    close = block_end(p, open);
     if (close < 0 || open == p->pos)
         return 0;
     statements = open + 2 < close && is(p, open + 2, "=");
@@ -459,9 +454,9 @@ static int parse_conditions(Parser *p, Text *values)
         text_str(values, "{\"leftHandArgument\": ");
         json_tokens(values, p, left, op, 0);
         text_str(values, ", \"argumentOperator\": ");
-        if (same_token(p, op, "str-equal"))
+        if (is(p, op, "str-equal"))
             text_str(values, "\"= str-compare\"");
-        else if (same_token(p, op, "str-notequal"))
+        else if (is(p, op, "str-notequal"))
             text_str(values, "\"!= str-compare\"");
         else
             json_tokens(values, p, op, op + 1, 0);
