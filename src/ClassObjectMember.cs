@@ -113,7 +113,7 @@ namespace SimileWorkbench
             noSpaceName = noSpaceName.Replace(' ', '_');
 
             // One tab-indented line per member, for example "\tint max_speed\n".
-            outputString += '\t' + _classMember.Key + ' ' + noSpaceName + '\n';
+            outputString += '\t' + _classMember.Key.Replace(' ', '_') + ' ' + noSpaceName + '\n';
         }
 
         public event PropertyChangedEventHandler PropertyChanged;

@@ -131,12 +131,12 @@ namespace SimileWorkbench
 
             // Produces e.g. "\tTank( Id = t1 speed = 5 )". Members with an empty value are
             // skipped. A null value throws.
-            outputString += "\t" + this._objectType + "( Id = " + this._objectName;
+            outputString += "\t" + this._objectType.Replace(' ', '_') + "( Id = " + this._objectName;
             for (i = 0; i < this._objectData.Count; i++)
             {
                 if (this._objectData[i].MemberValue.Length > 0)
                 {
-                    outputString += " " + this._objectData[i].MemberName + " = " + this._objectData[i].MemberValue;
+                    outputString += " " + this._objectData[i].MemberName.Replace(' ', '_') + " = " + this._objectData[i].MemberValue;
                 }
             }
             outputString += " )\n";

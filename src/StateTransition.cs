@@ -145,7 +145,7 @@ namespace SimileWorkbench
         /// </summary>
         public void writeData(ref String outputString, string ruleName)
         {
-            outputString += "StateTransition(" + " " + "Parent" + " = \"" + ruleName + "\" " +
+            outputString += "StateTransition(" + " " + "Parent" + " = \"" + ruleName.Replace(' ', '_') + "\" " +
                 "FromState" + " = \"" + this.fromState + "\" " + "ToState" + " = \"" + this.ToState + "\" " + "TransTac" + " = \"" + this.transitionTactic.TacticName + "\" " + ")\n";
         }
     }

@@ -110,7 +110,7 @@ namespace SimileWorkbench
 
             // Type is written without quotes, unlike the other values; values are written as they
             // stand, so a quote inside one is not escaped.
-            output += "Type = " + this.TacticType + " Parent = \"" + ruleName + "\" DKFStrategyHandler = \"" + _tacticDKFStrategyHandler + "\" DKFKeyName = \"" + _tacticDKFKeyName + "\" )\n";
+            output += "Type = " + this.TacticType + " Parent = \"" + ruleName.Replace(' ', '_') + "\" DKFStrategyHandler = \"" + _tacticDKFStrategyHandler + "\" DKFKeyName = \"" + _tacticDKFKeyName + "\" )\n";
 
             outputString += output;
         }

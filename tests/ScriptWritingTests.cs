@@ -68,24 +68,24 @@ namespace SimileWorkbench.Tests
         }
 
         [Fact]
-        public void TransitionLineNamesItsTactic()
+        public void TransitionLineNamesItsTacticAndItsConceptAsTheRuleIsNamed()
         {
             StateTransition transition = new StateTransition("idle", "alert", new MessageTactic("lookUp", "Hint", "Look up", null));
             string output = "";
-            transition.writeData(ref output, "Patrol");
-            Assert.Equal("StateTransition( Parent = \"Patrol\" FromState = \"idle\" ToState = \"alert\" TransTac = \"lookUp\" )\n", output);
+            transition.writeData(ref output, "Fire Team");
+            Assert.Equal("StateTransition( Parent = \"Fire_Team\" FromState = \"idle\" ToState = \"alert\" TransTac = \"lookUp\" )\n", output);
         }
     }
 
     public class MemberTests
     {
         [Fact]
-        public void MemberNamesHaveSpacesReplaced()
+        public void MemberNamesAndTypesHaveSpacesReplaced()
         {
             string output = "";
-            new ClassObjectMember("Integer", "max speed", null).writeData(ref output);
+            new ClassObjectMember("Unit Type", "max speed", null).writeData(ref output);
             new EnumMember("Dark red", null).writeData(ref output);
-            Assert.Equal("\tInteger max_speed\n\tDark_red\n", output);
+            Assert.Equal("\tUnit_Type max_speed\n\tDark_red\n", output);
         }
     }
 }
