@@ -292,7 +292,7 @@ static int line_end(const Parser *p, int i, int b)
 
 /* ---- the blocks ------------------------------------------------------------------------- */
 
-/* CreateObjects { Type( Id = name key = value ... ) ... } */
+/* CreateObjects { Type( Id = name key = value ... ) ... }; a lone quoted value loses its quotes. */
 static int parse_instances(Parser *p)
 {
     int close = block_end(p, p->pos), i;
@@ -309,7 +309,7 @@ static int parse_instances(Parser *p)
         text_str(&record, "{\"Name\": ");
         json_tokens(&record, p, i, open, 0);
         text_str(&record, ", \"Values\": [");
-        if (!parse_pairs(p, open + 1, shut, 0, 1, &record)) {
+        if (!parse_pairs(p, open + 1, shut, 1, 1, &record)) {
             free(record.data);
             return 0;
         }
@@ -322,7 +322,7 @@ static int parse_instances(Parser *p)
 }
 
 /* Point3DInfo Point3D { PointName n  x_location_name x ... } and the segment block alike:
-   each line is a key and the rest of the line its value. */
+   each line is a key and the rest of the line its value, "" when the line holds the key alone. */
 static int parse_named_lines(Parser *p, int kind, const char *const *keys, const char *const *names)
 {
     int open, close = named_block(p, &open), i, k, first = 1;
@@ -334,7 +334,7 @@ static int parse_named_lines(Parser *p, int kind, const char *const *keys, const
         int end = line_end(p, i, close);
         for (k = 0; keys[k] && !is(p, i, keys[k]); k++)
             ;
-        if (!keys[k] || end - i < 2) {
+        if (!keys[k]) {
             free(record.data);
             return 0;
         }
