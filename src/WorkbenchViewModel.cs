@@ -1355,6 +1355,8 @@ namespace SimileWorkbench
             this._rules.Clear();
             this._simileClasses.ClassObjects.Clear();
             this._objectInstances.Objects.Clear();
+            this._point2DContainer.PointData.Clear();
+            this._segmentContainer.Segments.Clear();
             for (int i = 0; i < this._simileEnums.Enums.Count; i++)
             {
                 ClassObjectMember.MemberTypeDisplayStrings.Remove(this._simileEnums.Enums[i].EnumName);
@@ -1380,6 +1382,14 @@ namespace SimileWorkbench
                 for (int i = 0; i < importer.ImportedEnums.Count; i++)
                 {
                     this._simileEnums.Enums.Add(importer.ImportedEnums.ElementAt(i).Value);
+                }
+                for (int i = 0; i < importer.ImportedPointInfo.Count; i++)
+                {
+                    this._point2DContainer.PointData.Add(importer.ImportedPointInfo[i]);
+                }
+                for (int i = 0; i < importer.ImportedSegmentInfo.Count; i++)
+                {
+                    this._segmentContainer.Segments.Add(importer.ImportedSegmentInfo[i]);
                 }
 
                 this.OnPropertyChanged("SchemaViewCollection");
@@ -2644,6 +2654,10 @@ namespace SimileWorkbench
         public void clearAllData()
         {
             this._rules.Clear();
+            for (int i = 0; i < this._simileEnums.Enums.Count; i++)
+            {
+                ClassObjectMember.MemberTypeDisplayStrings.Remove(this._simileEnums.Enums[i].EnumName);
+            }
             this._simileEnums.Enums.Clear();
             // Removes every function whose name contains the name of any class. The j-- keeps the
             // loop from skipping the next entry after a removal. The built-in functions stay
