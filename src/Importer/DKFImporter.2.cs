@@ -87,12 +87,11 @@ namespace SimileWorkbench.Importer
                 }
 
             }
+            reader.Close();
 
-            // check if drools rules were taken out
-            if (_vm.Rules.Count != allRules.Count)
+            // mark the rule that ends the concept, and add each concept of the file that is not
+            // a rule yet into the workbench
             {
-                // there is at least 1 rule that exists in the project file that isn't in
-                // the drools file, add the new rule into the workbench
                 for (int i = 0; i < allRules.Count; i++)
                 {
                     // The names compared here match the rule names with spaces removed, not the
@@ -229,7 +228,7 @@ namespace SimileWorkbench.Importer
                         currentRuleName = currentRuleName.Replace(" ", string.Empty);
 
                         // see if they are the same
-                        if (currentRuleName.ToLower().Contains(ruleName.ToLower()))
+                        if (currentRuleName.ToLower() == ruleName.ToLower())
                         {
                             _vm.Rules[i].DefaultAssessment = tempDefaultAssessment;
                             foundRuleAlready = true;
@@ -259,10 +258,10 @@ namespace SimileWorkbench.Importer
                         return false;
                     break;
 
-                // Stops after the first tactic matched in each rule. Because
-                // ReadElementContentAsString moves the reader forward, a second rule that matches
-                // finds the reader on a different node.
+                // The key name is read once, as ReadElementContentAsString moves the reader
+                // forward; the first tactic matched in each rule gets it.
                 case "p0:key-name":
+                    string keyName = reader.ReadElementContentAsString();
                     // get the rule associated with the key
                     // the rule has already been added by this point in the parsing
                     for (int ruleCounter = 0; ruleCounter < _vm.Rules.Count; ruleCounter++)
@@ -273,7 +272,7 @@ namespace SimileWorkbench.Importer
                             string tempTacName = nextTactic.TacticName.Replace(" ", string.Empty).ToLower();
                             if (tempTacName.Contains(tacticName.Replace(" ", string.Empty).ToLower()))
                             {
-                                nextTactic.DKFKeyName = reader.ReadElementContentAsString();
+                                nextTactic.DKFKeyName = keyName;
                                 break;
                             }
                         }
