@@ -16,14 +16,14 @@ namespace SimileWorkbench {
 
 			this.DataContext = _viewModel;
 
-			// Element 0 is the program's own path, not a user argument.
-			var argv = System.Environment.GetCommandLineArgs ();
-			_viewModel.processCommandLine (argv);
-
 			// A failed config load opens the config window from the constructor.
 			if (!_viewModel.loadConfigFile ()) {
 				_viewModel.openConfigWindow ();
 			}
+
+			// Element 0 is the program's own path, not a user argument.
+			var argv = System.Environment.GetCommandLineArgs ();
+			_viewModel.processCommandLine (argv);
 		}
 
 		private void ConceptView_SelectedItemChanged (object sender, RoutedPropertyChangedEventArgs<object> e) {
