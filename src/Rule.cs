@@ -586,13 +586,19 @@ namespace SimileWorkbench
                 case "!= str-compare":
                     return 9;
 
+                case "str-equal":
+                    return 8;
+
+                case "str-notequal":
+                    return 9;
+
                 default:
                     return -1;
             }
         }
 
         /// <summary>
-        /// Returns the symbol form. For -1..7 the result maps back to the same code through
+        /// Returns the symbol form. For -1..9 the result maps back to the same code through
         /// getOperatorCodeFromString. Codes of 10 or more give null, and codes below -1 give
         /// "error".
         /// </summary>

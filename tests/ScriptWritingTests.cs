@@ -34,6 +34,8 @@ namespace SimileWorkbench.Tests
             Assert.Equal(5, Rule.getOperatorCodeFromString(">="));
             Assert.Equal(5, Rule.getOperatorCodeFromString("greater_than_or_equal"));
             Assert.Equal(8, Rule.getOperatorCodeFromString("= str-compare"));
+            Assert.Equal(8, Rule.getOperatorCodeFromString("str-equal"));
+            Assert.Equal(9, Rule.getOperatorCodeFromString("str-notequal"));
         }
 
         [Fact]
