@@ -1469,7 +1469,7 @@ namespace SimileWorkbench
 
             if ( _isLeftHandArgFunction )
             {
-                if ( _leftHandFunction.Length == 0 )
+                if ( String.IsNullOrEmpty(_leftHandFunction) )
                 {
                     arg = true;
                     warnings += "No function selected for left hand argument.\n";
@@ -1510,7 +1510,7 @@ namespace SimileWorkbench
 
             if ( _isRightHandArgFunction )
             {
-                if ( _rightHandFunction.Length == 0 )
+                if ( String.IsNullOrEmpty(_rightHandFunction) )
                 {
                     arg = true;
                     warnings += "No function selected for right hand argument.\n";
@@ -1570,6 +1570,8 @@ namespace SimileWorkbench
 
             if (!arg)
             {
+                // The enum form changes the operator of this condition only, not the form's.
+                int argOperator = this._newArgOperator;
                 if ( _isLeftHandArgFunction )
                 {
                     // A function argument becomes the quoted text "function: name( x, y, z )", or,
@@ -1586,7 +1588,7 @@ namespace SimileWorkbench
                 }
                 else
                 {
-                    this.formatEnumArgument(ref this._newLeftHandArg, ref this._newRightHandArg, ref this._newArgOperator);
+                    this.formatEnumArgument(ref this._newLeftHandArg, ref this._newRightHandArg, ref argOperator);
                 }
 
                 if ( _isRightHandArgFunction )
@@ -1603,22 +1605,22 @@ namespace SimileWorkbench
                 }
                 else
                 {
-                    this.formatEnumArgument(ref this._newRightHandArg, ref this._newLeftHandArg, ref this._newArgOperator);
+                    this.formatEnumArgument(ref this._newRightHandArg, ref this._newLeftHandArg, ref argOperator);
                 }
 
                 // A level matching none of these three strings adds nothing, yet the argument
                 // fields are still cleared.
                 if ( this._newConditionLevel == "At Expectation" )
                 {
-                    _selectedRule.addAtExpectationCondition( this._newArgOperator, this._newConditionOperator, this._newLeftHandArg, this._newRightHandArg );
+                    _selectedRule.addAtExpectationCondition( argOperator, this._newConditionOperator, this._newLeftHandArg, this._newRightHandArg );
                 }
                 else if ( this._newConditionLevel == "Above Expectation" )
                 {
-                    _selectedRule.addAboveExpectationCondition( this._newArgOperator, this._newConditionOperator, this._newLeftHandArg, this._newRightHandArg );
+                    _selectedRule.addAboveExpectationCondition( argOperator, this._newConditionOperator, this._newLeftHandArg, this._newRightHandArg );
                 }
                 else if ( this._newConditionLevel == "Below Expectation" )
                 {
-                    _selectedRule.addBelowExpectationCondition( this._newArgOperator, this._newConditionOperator, this._newLeftHandArg, this._newRightHandArg );
+                    _selectedRule.addBelowExpectationCondition( argOperator, this._newConditionOperator, this._newLeftHandArg, this._newRightHandArg );
                 }
 
                 this.NewLeftHandArgument = "";
@@ -2049,7 +2051,7 @@ namespace SimileWorkbench
             Boolean errors = false;
             String warnings = "Could not add nested concept condition because:\n";
 
-            if (this._nestedConceptName.Length == 0)
+            if (String.IsNullOrEmpty(this._nestedConceptName))
             {
                 errors = true;
                 warnings += "Nested Concept is not set\n";
@@ -2130,14 +2132,14 @@ namespace SimileWorkbench
         /// </summary>
         public void addNewClassMember()
         {
-            if (this._newClassMemberName.Count() == 0 || this._newClassMemberType.Count() == 0)
+            if (this._newClassMemberName.Count() == 0 || String.IsNullOrEmpty(this._newClassMemberType))
             {
                 string warnings = "Could not add new class member because:\n";
                 if (this._newClassMemberName.Count() == 0)
                 {
                     warnings += "Class Member Name is blank.\n";
                 }
-                if (this._newClassMemberType.Count() == 0)
+                if (String.IsNullOrEmpty(this._newClassMemberType))
                 {
                     warnings += "Class Member Type is blank.\n";
                 }
