@@ -389,23 +389,21 @@ namespace SimileWorkbench.Importer
                 {
                     for (JToken dataResult = concept.First; dataResult != null; dataResult = dataResult.Next)
                     {
-                        // Each entry is matched by searching its whole JSON text, key and value
-                        // included, so the order of these tests decides the result: an entry whose
-                        // value contains "Parent" is read as the parent even when its key is
-                        // FromState.
-                        if (dataResult.ToString().Contains("Parent"))
+                        // Each entry holds one property; its name is the field's key.
+                        String key = ((JProperty)dataResult.First).Name;
+                        if (key == "Parent")
                         {
                             parent = dataResult.Value<string>("Parent");
                         }
-                        else if (dataResult.ToString().Contains("FromState"))
+                        else if (key == "FromState")
                         {
                             fromState = dataResult.Value<string>("FromState");
                         }
-                        else if (dataResult.ToString().Contains("ToState"))
+                        else if (key == "ToState")
                         {
                             toState = dataResult.Value<string>("ToState");
                         }
-                        else if (dataResult.ToString().Contains("TransTac"))
+                        else if (key == "TransTac")
                         {
                             tactic = dataResult.Value<string>("TransTac");
                         }
@@ -449,32 +447,29 @@ namespace SimileWorkbench.Importer
 
                     for (JToken dataResult = concept.First; dataResult != null; dataResult = dataResult.Next)
                     {
-                        String arg = dataResult.ToString();
-                        // Substring matching on the whole entry text, so an entry whose text
-                        // contains "Message" or "Type" is caught before the DKF and Audio tests;
-                        // for example a key of "DKFStrategyHandler" whose value contains "Type"
-                        // ends up in tacticTactic.
-                        if (arg.Contains("Parent"))
+                        // Each entry holds one property; its name is the field's key.
+                        String arg = ((JProperty)dataResult.First).Name;
+                        if (arg == "Parent")
                         {
                             parentConcept = dataResult.Value<string>("Parent");
                         }
-                        else if (arg.Contains("Message"))
+                        else if (arg == "Message")
                         {
                             message = dataResult.Value<string>("Message");
                         }
-                        else if (arg.Contains("Type"))
+                        else if (arg == "Type")
                         {
                             tacticTactic = dataResult.Value<string>("Type");
                         }
-                        else if (arg.Contains("DKFStrategyHandler"))
+                        else if (arg == "DKFStrategyHandler")
                         {
                             tacticDKFFunc = dataResult.Value<string>("DKFStrategyHandler");
                         }
-                        else if (arg.Contains("DKFKeyName"))
+                        else if (arg == "DKFKeyName")
                         {
                             tacticDKFKeyName = dataResult.Value<string>("DKFKeyName");
                         }
-                        else if (arg.Contains("Audio"))
+                        else if (arg == "Audio")
                         {
                             tacticAudioFile = dataResult.Value<string>("Audio");
                         }
