@@ -1310,20 +1310,18 @@ namespace SimileWorkbench
 
             for (int i = 0; i < this._rules.Count; i++)
             {
-                // Audio tactics are written only when the concept also has at least one message
-                // tactic.
                 if (this._rules[i].RuleTactics.MessageTacticsCollection.Count > 0)
                 {
                     foreach (Tactic tactic in this._rules[i].RuleTactics.MessageTacticsCollection)
                     {
                         tactic.writeData(ref _syntaxText, _rules[i].RuleName);
                     }
-                    if (this._rules[i].RuleTactics.AudioTacticsCollection.Count > 0)
+                }
+                if (this._rules[i].RuleTactics.AudioTacticsCollection.Count > 0)
+                {
+                    foreach (Tactic tactic in this._rules[i].RuleTactics.AudioTacticsCollection)
                     {
-                        foreach (Tactic tactic in this._rules[i].RuleTactics.AudioTacticsCollection)
-                        {
-                            tactic.writeData(ref _syntaxText, _rules[i].RuleName);
-                        }
+                        tactic.writeData(ref _syntaxText, _rules[i].RuleName);
                     }
                 }
             }
