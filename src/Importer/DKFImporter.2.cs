@@ -94,24 +94,24 @@ namespace SimileWorkbench.Importer
             {
                 for (int i = 0; i < allRules.Count; i++)
                 {
-                    // The names compared here match the rule names with spaces removed, not the
-                    // names as they appear in the file.
-                    string nameToSearch = allRules[i].ToLower();
+                    // The names are compared with spaces and underscores removed, so the file's
+                    // "CheckFuel" matches the rule "Check_Fuel".
+                    string nameToSearch = allRules[i].Replace(" ", string.Empty).Replace("_", string.Empty).ToLower();
 
                     // search within the rule view model
                     bool found = false;
                     for (int j = 0; j < _vm.Rules.Count; j++)
                     {
-                        // Rule names are compared with spaces removed and case ignored, so "My
-                        // Rule" matches "myrule".
-                        string correctRuleName = _vm.Rules[j].RuleName.Replace(" ", string.Empty).ToLower();
+                        // Rule names are compared with spaces and underscores removed and case
+                        // ignored, so "My Rule" and "My_Rule" match "myrule".
+                        string correctRuleName = _vm.Rules[j].RuleName.Replace(" ", string.Empty).Replace("_", string.Empty).ToLower();
 
                         if (correctRuleName == nameToSearch)
                         {
                             found = true;
 
                             // mark the rule that ends the concept
-                            if (endConceptNodeName.Replace(" ", string.Empty).ToLower() == nameToSearch)
+                            if (endConceptNodeName.Replace(" ", string.Empty).Replace("_", string.Empty).ToLower() == nameToSearch)
                             {
                                 _vm.Rules[j].EndConcept = true;
                             }
@@ -126,9 +126,7 @@ namespace SimileWorkbench.Importer
                         string addedRuleName = allRules[i];
                         Rule tempRule = new Rule(_vm, null);
                         tempRule.RuleName = addedRuleName;
-                        // Unlike the comparison above, this one does not strip spaces from
-                        // endConceptNodeName.
-                        if (endConceptNodeName.ToLower() == nameToSearch)
+                        if (endConceptNodeName.Replace(" ", string.Empty).Replace("_", string.Empty).ToLower() == nameToSearch)
                         {
                             tempRule.EndConcept = true;
                         }
@@ -225,10 +223,10 @@ namespace SimileWorkbench.Importer
                     {
                         // get the name
                         string currentRuleName = _vm.Rules[i].RuleName;
-                        currentRuleName = currentRuleName.Replace(" ", string.Empty);
+                        currentRuleName = currentRuleName.Replace(" ", string.Empty).Replace("_", string.Empty);
 
                         // see if they are the same
-                        if (currentRuleName.ToLower() == ruleName.ToLower())
+                        if (currentRuleName.ToLower() == ruleName.Replace(" ", string.Empty).Replace("_", string.Empty).ToLower())
                         {
                             _vm.Rules[i].DefaultAssessment = tempDefaultAssessment;
                             foundRuleAlready = true;
@@ -259,7 +257,7 @@ namespace SimileWorkbench.Importer
                     break;
 
                 // The key name is read once, as ReadElementContentAsString moves the reader
-                // forward; the first tactic matched in each rule gets it.
+                // forward; the first tactic of the strategy's name in each rule gets it.
                 case "p0:key-name":
                     string keyName = reader.ReadElementContentAsString();
                     // get the rule associated with the key
@@ -270,7 +268,7 @@ namespace SimileWorkbench.Importer
                         {
                             Tactic nextTactic = _vm.Rules[ruleCounter].RuleTactics.TacticsCollection[tacticCounter];
                             string tempTacName = nextTactic.TacticName.Replace(" ", string.Empty).ToLower();
-                            if (tempTacName.Contains(tacticName.Replace(" ", string.Empty).ToLower()))
+                            if (tempTacName == tacticName.Replace(" ", string.Empty).ToLower())
                             {
                                 nextTactic.DKFKeyName = keyName;
                                 break;
@@ -315,9 +313,7 @@ namespace SimileWorkbench.Importer
                 for (int tacCounter = 0; tacCounter < _vm.Rules[ruleCounter].RuleTactics.TacticsCollection.Count; tacCounter++)
                 {
                     Tactic curTac = _vm.Rules[ruleCounter].RuleTactics.TacticsCollection[tacCounter];
-                    // The tactic name is lowercased but the strategy name is not, so a strategy
-                    // name containing capitals never matches.
-                    if (curTac.TacticName.ToLower() == stratName)
+                    if (curTac.TacticName.ToLower() == stratName.ToLower())
                     {
                         // found the tactic that matches the strategy, associate the strategy
                         curTac.DKFStrategyHandler = stratHandler;
