@@ -302,10 +302,12 @@ namespace SimileWorkbench.Exporter
                     else if (tactic is AudioTactic)
                     {
                         writer.WriteStartElement("p0", "audio", "feedback");
-                        // GiftHomePath is concatenated directly, so it needs a trailing separator:
-                        // "C:\\gift\\" plus "alarm" gives "C:\\gift\\alarm.ogg".
-                        writer.WriteElementString("p0", "OGGFile", "feedback", _vm.GiftHomePath + ((tactic as AudioTactic).Audio) + ".ogg");
-                        writer.WriteElementString("p0", "MP3File", "feedback", _vm.GiftHomePath + ((tactic as AudioTactic).Audio) + ".mp3");
+                        // GIFT_HOME has no trailing separator, so Path.Combine puts one before the
+                        // file name: "C:\\gift" and "alarm" give "C:\\gift\\alarm.ogg". With
+                        // GIFT_HOME unset the file name stands alone.
+                        string audioPath = System.IO.Path.Combine(_vm.GiftHomePath ?? "", (tactic as AudioTactic).Audio);
+                        writer.WriteElementString("p0", "OGGFile", "feedback", audioPath + ".ogg");
+                        writer.WriteElementString("p0", "MP3File", "feedback", audioPath + ".mp3");
                         writer.WriteEndElement(); //audio
                     }
                 }
