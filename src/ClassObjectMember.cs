@@ -64,13 +64,13 @@ namespace SimileWorkbench
 
                 // find all instances of this member in the object instances container and rename them
                 ObjectInstancesContainer instances = _parent.Parent.ParentViewModel.ObjectInstancesContainer;
-                // Matching is by name alone, so any instance field with the old name is renamed,
-                // whichever class it came from.
+                // Only the instances of this member's class are renamed; a field of the same name
+                // in another class's instances stays.
                 for (int i = 0; i < instances.Objects.Count; i++)
                 {
                     for (int j = 0; j < instances.Objects[i].ObjectData.Count; j++)
                     {
-                        if (instances.Objects[i].ObjectData[j].MemberName == oldValue)
+                        if (instances.Objects[i].ObjectType == _parent.ClassName && instances.Objects[i].ObjectData[j].MemberName == oldValue)
                         {
                             // found an instance 
                             instances.Objects[i].ObjectData[j].MemberName = _classMember.Value;

@@ -135,8 +135,8 @@ namespace SimileWorkbench
         }
         /// <summary>
         /// Writes a Concept header line, then "if( " with the conditions, then a braced block of
-        /// commands. The if clause is only closed by a condition whose condition operator is -1, so
-        /// with no conditions, or with no closing condition, the clause stays open.
+        /// commands. A last condition whose condition operator is -1 closes the if clause; with no
+        /// conditions, or with a last one that joins to a next, it is closed here.
         /// </summary>
         public void writeData( ref string outputString )
         {
@@ -160,6 +160,10 @@ namespace SimileWorkbench
                 i++ )
             { 
                 this._conditions[ i ].writeData( ref outputString );
+            }
+            if ( i == 0 || this._conditions[ i - 1 ].ConditionOperator != -1 )
+            {
+                outputString += ")\n";
             }
             outputString += "\t{\n";
 

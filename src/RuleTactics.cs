@@ -172,12 +172,12 @@ namespace SimileWorkbench
         }
 
 
-        // handles remove events
+        // handles remove, replace and reset events
         public void Tactics_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // Adds, moves and resets are ignored; only removals need to be mirrored into
-            // TacticsCollection.
-            if (e.Action == NotifyCollectionChangedAction.Remove)
+            // Adds and moves are ignored, as the add methods fill TacticsCollection themselves;
+            // removals, replacements and clears are mirrored into it.
+            if (e.Action == NotifyCollectionChangedAction.Remove || e.Action == NotifyCollectionChangedAction.Replace)
             {
                 System.Collections.IList list = e.OldItems;
                 // OldItems can hold several tactics for one event, and each is removed in turn.
@@ -185,6 +185,26 @@ namespace SimileWorkbench
                 {
                     removeTactic(t);
                 }
+                if (e.NewItems != null)
+                {
+                    foreach (Tactic t in e.NewItems)
+                    {
+                        _tacticsCollection.Add(t);
+                    }
+                }
+            }
+            else if (e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                // A cleared list gives no old items, so every tactic left in neither list goes.
+                for (int i = _tacticsCollection.Count - 1; i >= 0; i--)
+                {
+                    if (!_messageTacticsCollection.Contains(_tacticsCollection[i]) && !_audioTacticsCollection.Contains(_tacticsCollection[i]))
+                    {
+                        _tacticsCollection.RemoveAt(i);
+                    }
+                }
+                OnPropertyChanged("MessageTacticsVisible");
+                OnPropertyChanged("AudioTacticsVisible");
             }
         }
 

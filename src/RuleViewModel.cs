@@ -41,10 +41,6 @@ namespace SimileWorkbench
             }
         }
 
-        /// <summary>
-        /// The property is named isExpanded, but it raises change notice for "IsExpanded". A
-        /// binding to "isExpanded" is not refreshed by this event.
-        /// </summary>
         public bool isExpanded
         {
             get
@@ -56,7 +52,7 @@ namespace SimileWorkbench
                 if(value != _isExpanded)
                 {
                     _isExpanded = value;
-                    this.OnPropertyChanged("IsExpanded");
+                    this.OnPropertyChanged("isExpanded");
                 }
             }
         }

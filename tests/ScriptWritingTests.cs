@@ -1,3 +1,4 @@
+using System.Linq;
 using SimileWorkbench;
 using Xunit;
 
@@ -21,6 +22,45 @@ namespace SimileWorkbench.Tests
             condition.RightHandArgument = "10";
             condition.ArgumentOperatorAsString = ">=";
             Assert.Equal("speed >= 10", condition.DisplayString);
+        }
+    }
+
+    public class ConceptBlockTests
+    {
+        private static RuleCondition LevelOf(string conceptName)
+        {
+            // The level reads only its concept's name; a Rule is built only with WPF loaded.
+            Rule concept = (Rule)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(Rule));
+            concept.RuleName = conceptName;
+            return new RuleCondition("At Expectation", concept);
+        }
+
+        [Fact]
+        public void IfClauseIsClosedOnceWhateverTheLastConditionJoins()
+        {
+            RuleCondition level = LevelOf("Fire Team");
+            level.Conditions.Add(new Condition(3, 0, "speed", "5", level));
+            string output = "";
+            level.writeData(ref output);
+            Assert.Equal("\tConcept( KeyName = \"Fire_Team\" Transition = \"at_expectation\" Default = \"\" )\n\n\tif( speed > 5 && )\n\t{\n\t}\n", output);
+
+            level.Conditions[0].ConditionOperator = -1;
+            output = "";
+            level.writeData(ref output);
+            Assert.EndsWith("\tif( speed > 5 )\n\t{\n\t}\n", output);
+        }
+    }
+
+    public class ConceptNodeTests
+    {
+        [Fact]
+        public void ExpandingANodeNotifiesUnderTheBoundName()
+        {
+            RuleViewModel node = new RuleViewModel(null);
+            string changed = null;
+            node.PropertyChanged += (sender, e) => changed = e.PropertyName;
+            node.isExpanded = true;
+            Assert.Equal("isExpanded", changed);
         }
     }
 
@@ -76,6 +116,24 @@ namespace SimileWorkbench.Tests
             string output = "";
             transition.writeData(ref output, "Fire Team");
             Assert.Equal("StateTransition( Parent = \"Fire_Team\" FromState = \"idle\" ToState = \"alert\" TransTac = \"lookUp\" )\n", output);
+        }
+    }
+
+    public class TacticListTests
+    {
+        [Fact]
+        public void ClearingOrReplacingATypedListKeepsTheWholeListInStep()
+        {
+            RuleTactics tactics = new RuleTactics(null);
+            tactics.addMessageTactic("hint1", "Hint", "Slow down");
+            tactics.addMessageTactic("hint2", "Hint", "Speed up");
+            tactics.addAudioTactic("alarm", "Feedback", "siren");
+            MessageTactic replacement = new MessageTactic("hint3", "Hint", "Stop", tactics);
+            tactics.MessageTacticsCollection[0] = replacement;
+            Assert.Equal(new[] { "hint2", "alarm", "hint3" }, tactics.TacticsCollection.Select(tactic => tactic.TacticName));
+
+            tactics.MessageTacticsCollection.Clear();
+            Assert.Equal(new[] { "alarm" }, tactics.TacticsCollection.Select(tactic => tactic.TacticName));
         }
     }
 
