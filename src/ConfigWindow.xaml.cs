@@ -176,26 +176,25 @@ namespace SimileWorkbench
         private void writeConfigFile()
         {
             Directory.CreateDirectory(ConfigWindow.CONFIG_ROOT);
-            FileStream fs = File.Create(ConfigWindow.CONFIG_PATH);
-
-            byte[] info;
-
-            foreach (Dictionary<string, string> asso in this._properties.Values)
+            using (FileStream fs = File.Create(ConfigWindow.CONFIG_PATH))
             {
-                foreach (KeyValuePair<string, string> item in asso)
+                byte[] info;
+
+                foreach (Dictionary<string, string> asso in this._properties.Values)
                 {
-                    // Each line is: KEY "value". Quotes inside a value are not escaped. GetBytes
-                    // on a char array writes no byte-order mark.
-                    info = new UTF8Encoding(true).GetBytes(
-                        (item.Key.ToString() + " \""
-                        + item.Value.ToString() + "\"\n")
-                        .ToCharArray()
-                        );
-                    fs.Write(info, 0, info.Length);                    
+                    foreach (KeyValuePair<string, string> item in asso)
+                    {
+                        // Each line is: KEY "value". Quotes inside a value are not escaped. GetBytes
+                        // on a char array writes no byte-order mark.
+                        info = new UTF8Encoding(true).GetBytes(
+                            (item.Key.ToString() + " \""
+                            + item.Value.ToString() + "\"\n")
+                            .ToCharArray()
+                            );
+                        fs.Write(info, 0, info.Length);                    
+                    }
                 }
             }
-
-            fs.Close();
         }
 
 
@@ -269,6 +268,7 @@ namespace SimileWorkbench
                 {
                     selectedPath = dialog.FileName;
                 }
+                dialog.Dispose();
             }
             else
             {

@@ -347,8 +347,9 @@ namespace SimileWorkbench
 
         /// <summary>
         /// Prompts to save only when there is a project name or some data. When nothing is open it
-        /// returns No without asking. It returns Cancel only when the user cancels. After Yes, it
-        /// clears the name and path, so callers see No.
+        /// returns No without asking. It returns Cancel when the user cancels, or when after Yes
+        /// the save left no project file (a dialog was cancelled). After a save, it clears the
+        /// name and path, so callers see No.
         /// </summary>
         public MessageBoxResult promptToSaveCurrentProject()
         {
@@ -358,6 +359,8 @@ namespace SimileWorkbench
                 if (result == MessageBoxResult.Yes) // save project
                 {
                     this.saveProject();
+                    if (_projectFilePath == null)
+                        return MessageBoxResult.Cancel;
                     this.ProjectName = null;
                     _projectFilePath = null;
                 }
@@ -674,7 +677,7 @@ namespace SimileWorkbench
                     int commentStart = 0;
                     int commentEnd = 0;
 
-                    if (line.IndexOf(comments[1]) >= 0 && line.IndexOf(comments[2]) >= 0)
+                    if (line.IndexOf(comments[1]) >= 0 && line.IndexOf(comments[2]) > line.IndexOf(comments[1]))
                     {
                         commentStart = line.IndexOf(comments[1]);
                         commentEnd = line.IndexOf(comments[2]);
@@ -1208,9 +1211,9 @@ namespace SimileWorkbench
                 }
                 if (rule != null)
                 {
-                    // Reselecting happens only when the concept name changes. Two concepts with
-                    // the same name will not switch the editor.
-                    if (this._selectedRule == null || this._selectedRule.RuleName != rule.RuleName)
+                    // Reselecting happens only when the concept changes, so two concepts with the
+                    // same name still switch the editor.
+                    if (this._selectedRule != rule)
                     {
                         updateSelectedObject(rule);
                     }
@@ -1343,8 +1346,8 @@ namespace SimileWorkbench
 
         /// <summary>
         /// Clears the model and removes enum names from the type list before parsing. If parsing
-        /// fails, the model stays empty. The selected class is restored by name, because the old
-        /// object has been replaced.
+        /// fails, the model stays empty and the selection is cleared. The selected objects are
+        /// restored by name, because the old ones have been replaced.
         /// </summary>
         public void saveSyntax()
         {
@@ -1409,10 +1412,23 @@ namespace SimileWorkbench
                     if (!found)
                         this.SelectedClassObject = null;
                 }
+                // The other selections are restored by name too; one whose name is gone is cleared.
+                if (this._selectedRule != null)
+                    this.SelectedRule = this._rules.FirstOrDefault(rule => rule.RuleName == this._selectedRule.RuleName);
+                if (this._selectedEnum != null)
+                    this.SelectedEnum = this._simileEnums.Enums.FirstOrDefault(enm => enm.EnumName == this._selectedEnum.EnumName);
+                if (this._selectedObjInstance != null)
+                    this.SelectedObjectInstance = this._objectInstances.Objects.FirstOrDefault(instance => instance.ObjectName == this._selectedObjInstance.ObjectName);
+                if (this._selectedPoint != null)
+                    this.SelectedPoint = this._point2DContainer.PointData.FirstOrDefault(point => point.PointName == this._selectedPoint.PointName);
+                if (this._selectedLineSegment != null)
+                    this.SelectedLineSegment = this._segmentContainer.Segments.FirstOrDefault(segment => segment.SegmentName == this._selectedLineSegment.SegmentName);
             }
             else
             {
                 MessageBox.Show("Syntax error detected during save.", "Syntax Error");
+                // The model is empty now, so nothing stays selected.
+                this.clearSelectedObjects();
             }
         }
 
@@ -1430,12 +1446,13 @@ namespace SimileWorkbench
                 {
                     if (enumName == this._simileEnums.Enums[i].EnumName)
                     {
-                        // An empty valueArg throws at index 0.
-                        if (valueArg[0] != '\"')
+                        // An empty valueArg, the text field of a function argument, is left
+                        // as it is; the function text replaces it afterwards.
+                        if (valueArg.Length > 0 && valueArg[0] != '\"')
                         {
                             valueArg = valueArg.Insert(0, "\"");
                         }
-                        if (valueArg[valueArg.Length - 1] != '\"')
+                        if (valueArg.Length > 0 && valueArg[valueArg.Length - 1] != '\"')
                         {
                             valueArg += '\"';
                         }
@@ -1930,10 +1947,6 @@ namespace SimileWorkbench
             }
         }
 
-        /// <summary>
-        /// Raises the change notification for NewRightHandArgument, not NewConditionLevel, so
-        /// bindings to the level are not refreshed.
-        /// </summary>
         public string NewConditionLevel
         {
             get
@@ -1944,7 +1957,7 @@ namespace SimileWorkbench
             {
                 _newConditionLevel = value;
 
-                OnPropertyChanged("NewRightHandArgument");
+                OnPropertyChanged("NewConditionLevel");
             }
         }
 
@@ -2486,9 +2499,12 @@ namespace SimileWorkbench
         public void addNewRule()
         {
             Rule newRule = new Rule(this);
-            // The number is count plus one, so after a removal a new name can repeat an existing
-            // one.
-            newRule.RuleName = String.Format("NewConcept{0}", this._rules.Count + 1);
+            // The number starts at count plus one and goes up past any name still in use, so
+            // after a removal a new name does not repeat an existing one.
+            int conceptNumber = this._rules.Count + 1;
+            while (this._rules.Any(rule => rule.RuleName == String.Format("NewConcept{0}", conceptNumber)))
+                conceptNumber++;
+            newRule.RuleName = String.Format("NewConcept{0}", conceptNumber);
             this._rules.Add(newRule);
             this.SelectedRule = newRule;
             this.SelectedEnum = null;
@@ -2509,8 +2525,12 @@ namespace SimileWorkbench
             if (super != null)
             {
                 Rule newRuleNestedConcept = new Rule(this, super);
-                // Numbering starts at 0 and is based on how many nested concepts already exist.
-                newRuleNestedConcept.RuleName = String.Format("NestedConcept{0}", super.NestedConceptsContainer.NestedConcepts.Count);
+                // Numbering starts at how many nested concepts already exist and goes up past any
+                // name the concept still holds.
+                int conceptNumber = super.NestedConceptsContainer.NestedConcepts.Count;
+                while (super.hasNestedConcept(String.Format("NestedConcept{0}", conceptNumber)))
+                    conceptNumber++;
+                newRuleNestedConcept.RuleName = String.Format("NestedConcept{0}", conceptNumber);
                 super.addNestedConcept(ref newRuleNestedConcept);
                 this.SelectedRule = newRuleNestedConcept;
                 this.SelectedEnum = null;
@@ -2594,11 +2614,10 @@ namespace SimileWorkbench
                 {
                     if (_selectedClass != null && _selectedClass.ClassName == className)
                         this.SelectedClassObject = null;
-                    // Removes only the first function whose name contains the class name. A
-                    // different class whose name contains this one can match first.
+                    // Removes the class's own function, "nearest" plus the class name.
                     for (int j = 0; j < this._conditionFunctions.Count; j++)
                     {
-                        if (this._conditionFunctions[j].Contains(className))
+                        if (this._conditionFunctions[j] == "nearest" + className)
                         {
                             this._conditionFunctions.RemoveAt(j);
                             this._conditionFunctionReturnsObject.RemoveAt(j);
@@ -2659,14 +2678,13 @@ namespace SimileWorkbench
                 ClassObjectMember.MemberTypeDisplayStrings.Remove(this._simileEnums.Enums[i].EnumName);
             }
             this._simileEnums.Enums.Clear();
-            // Removes every function whose name contains the name of any class. The j-- keeps the
-            // loop from skipping the next entry after a removal. The built-in functions stay
-            // unless they contain a class name.
+            // Removes each class's own function, "nearest" plus the class name. The j-- keeps the
+            // loop from skipping the next entry after a removal. The built-in functions stay.
             for (int i = 0; i < this._simileClasses.ClassObjects.Count; i++)
             {
                 for (int j = 0; j < this._conditionFunctions.Count; j++)
                 {
-                    if (this._conditionFunctions[j].Contains(this._simileClasses.ClassObjects[i].ClassName))
+                    if (this._conditionFunctions[j] == "nearest" + this._simileClasses.ClassObjects[i].ClassName)
                     {
                         this._conditionFunctions.RemoveAt(j);
                         this._conditionFunctionReturnsObject.RemoveAt(j);
