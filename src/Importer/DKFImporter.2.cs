@@ -38,9 +38,8 @@ namespace SimileWorkbench.Importer
             _giftHomeWarningDisplayed = false;
             _lastIXSFileAttempt = "";
 
-            // Each handled element overwrites this flag, so only the last element parsed decides
-            // the result. parseXMLElement returns true on success, which means the value means
-            // success despite its name.
+            // Stays false once any element fails to parse. parseXMLElement returns true on
+            // success, which means the value means success despite its name.
             bool hadError = true;
             XmlReader reader = XmlReader.Create(filePath);
 
@@ -74,7 +73,7 @@ namespace SimileWorkbench.Importer
                             currentStrategy = reader.GetAttribute("name");
                             // parseStrategy reads ahead to p0:impl, so the parseXMLElement call
                             // below sees the reader at that later position.
-                            hadError = parseStrategy(ref reader);
+                            hadError = parseStrategy(ref reader) && hadError;
                         }
                         else if (reader.Name == "conceptEnded")
                         {
@@ -82,7 +81,7 @@ namespace SimileWorkbench.Importer
                         }
                         // Runs for every element, including the concept, strategy and conceptEnded
                         // elements handled just above.
-                        hadError = parseXMLElement(ref reader, ref curConcept, ref currentStrategy);
+                        hadError = parseXMLElement(ref reader, ref curConcept, ref currentStrategy) && hadError;
                         break;
                 }
 
@@ -325,8 +324,8 @@ namespace SimileWorkbench.Importer
         }
 
         /// <summary>
-        /// Reads the elements up to strategyRef but keeps none of them, and it always returns
-        /// false.
+        /// Reads the elements up to strategyRef but keeps none of them. It returns true once it
+        /// reaches strategyRef, and false if the file ends first.
         /// </summary>
         bool parseStateTransition(ref XmlReader reader)
         {
@@ -355,6 +354,7 @@ namespace SimileWorkbench.Importer
                         {
                             string temp4 = reader.GetAttribute("name");
                             lookingForFinalElement = false;
+                            workedOk = true;
                         }
                         break;
                 }

@@ -93,16 +93,14 @@ namespace SimileWorkbench.Importer
             arguments[2] = FILENAME;
 
             // Get the full path
-            // Relative to teh SimileWorkbench.exe
-            string ecscl_java =  System.IO.Path.GetFullPath(@"./");
-            // The script directory is taken from the current working directory.
-            ecscl_java += @"\ECSCL_Java";
+            // The script directory is ECSCLJava, by default ECSCL_Java under the working directory.
+            string ecscl_java =  System.IO.Path.GetFullPath(_ecscl_Java);
             StringBuilder dir = new StringBuilder(ecscl_java);
-            // Appends the reader DLL location to this process's PATH so the native loader can find
-            // it; repeated calls keep appending.
+            // Appends the folder of the reader DLL to this process's PATH so the native loader can
+            // find it; repeated calls keep appending.
             System.Environment.SetEnvironmentVariable(
                                "PATH",
-                               System.Environment.GetEnvironmentVariable("PATH") + ";" + _ecscl_Ref_DLL + @"\");
+                               System.Environment.GetEnvironmentVariable("PATH") + ";" + System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(_ecscl_Ref_DLL)));
             NativeWrapper.runScript(
                 dir,
                 scriptName,
@@ -134,9 +132,9 @@ namespace SimileWorkbench.Importer
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                // Reading or parsing failed, so the caller reports the error.
+                return false;
             }
-            // Always returns true, even when reading or parsing fails; errors only reach the
-            // console.
             return true;
         }
 
@@ -165,9 +163,9 @@ namespace SimileWorkbench.Importer
                     }
                 }
             }
-            // The pair for the whole property is added for every value type, so a string property
-            // appears twice.
-            retval.Add(new Tuple<string, string>(key.Name, key.Value.ToString()));
+            // A string property is already added above.
+            if (type != "String")
+                retval.Add(new Tuple<string, string>(key.Name, key.Value.ToString()));
             return retval;
         }
 
@@ -220,8 +218,8 @@ namespace SimileWorkbench.Importer
         public ClassObject createNewObject(Newtonsoft.Json.Linq.JObject objectValue, bool addToTree)
         {
             ClassObject retval = null;
-            // Throws when the object has no "ClassName" key, because the indexer returns null.
-            string startingObject = objectValue["ClassName"].ToString();
+            // An object with no "ClassName" key gives null, and no class is built for it.
+            string startingObject = objectValue["ClassName"]?.ToString();
             if (startingObject == "EntityType")
             {
                 Console.WriteLine();
@@ -256,7 +254,8 @@ namespace SimileWorkbench.Importer
                                         // Nested objects are built recursively but never added to
                                         // the imported map.
                                         ClassObject subObject = createNewObject(so, false);
-                                        retval.addProperty(subObject, key);
+                                        if (subObject != null)
+                                            retval.addProperty(subObject, key);
                                     }
                                 }
                                 else if (pType == "String")
@@ -285,7 +284,7 @@ namespace SimileWorkbench.Importer
                 }
             }
 
-            if (addToTree)
+            if (addToTree && retval != null)
             {
                 // Keyed by class name, so a later object with the same name replaces an earlier
                 // one.

@@ -241,10 +241,8 @@ namespace SimileWorkbench.Importer
                         /// Add the conditions
                         JToken expConditions;
                         jsonImportedRule.TryGetValue("Values", out expConditions);
-                        // First() throws when "Values" is an empty array, and expConditions is
-                        // null when the key is absent, so a rule with a Transition must also carry
-                        // a non-empty "Values" list.
-                        for (JToken cond = expConditions.First(); cond != null; cond = cond.Next)
+                        // A missing or empty "Values" list adds no conditions.
+                        for (JToken cond = expConditions?.First; cond != null; cond = cond.Next)
                         {
                             String leftHandArg = cond.Value<string>("leftHandArgument") ?? "";
                             String rightHandArg = cond.Value<string>("rightHandArgument") ?? "";
@@ -612,9 +610,8 @@ namespace SimileWorkbench.Importer
                 ObjectInstance newInstance = new ObjectInstance(_parentViewModel.ObjectInstancesContainer);
 
                 /// Get the object class type:
-                newInstance.ObjectType = jsonImportedObject.Value<string>("Name");
-                // When the "Name" value is missing, ObjectType is null and ContainsKey throws
-                // ArgumentNullException.
+                newInstance.ObjectType = jsonImportedObject.Value<string>("Name") ?? "";
+                // A missing "Name" value gives an instance of no known class.
                 if (_importedClassObjects.ContainsKey(newInstance.ObjectType))
                 {
                     ClassObject obj = _importedClassObjects[newInstance.ObjectType];

@@ -73,9 +73,9 @@ namespace SimileWorkbench.Importer
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                // Reading or parsing failed, so the caller reports the error.
+                return false;
             }
-            // The result is true even when reading or parsing failed, so callers cannot learn from
-            // it whether anything was imported.
             return true;
         }
 
@@ -114,9 +114,9 @@ namespace SimileWorkbench.Importer
                         break;
                     }
             }
-            // Every token type ends up here, so a string value appears twice in the result: once
-            // from the case above and once here.
-            result.Add(new Tuple<string, string>(x.Name, x.Value.ToString()));
+            // A string value is already added by its case above.
+            if (type != "String")
+                result.Add(new Tuple<string, string>(x.Name, x.Value.ToString()));
             return result;
         }
 
@@ -187,9 +187,8 @@ namespace SimileWorkbench.Importer
         public ClassObject createNewObject(JObject objectValue, bool addToTree)
         {
             ClassObject co = null;
-            // A missing "ClassName" key makes the indexer return null, and ToString then throws,
-            // so every object passed in needs this key.
-            var className = objectValue["ClassName"].ToString();
+            // A missing "ClassName" key gives null, and no class is built for that object.
+            var className = objectValue["ClassName"]?.ToString();
             if (className == "EntityType")
             {
                 Console.WriteLine();
@@ -263,7 +262,7 @@ namespace SimileWorkbench.Importer
 
             // A later class with the same ClassName replaces the earlier entry rather than
             // throwing.
-            if (addToTree)
+            if (addToTree && co != null)
                 _importedClassObjects[co.ClassName] = co;
             return co;
         }
