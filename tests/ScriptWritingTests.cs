@@ -27,18 +27,13 @@ namespace SimileWorkbench.Tests
 
     public class ConceptBlockTests
     {
-        private static RuleCondition LevelOf(string conceptName)
-        {
-            // The level reads only its concept's name; a Rule is built only with WPF loaded.
-            Rule concept = (Rule)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(Rule));
-            concept.RuleName = conceptName;
-            return new RuleCondition("At Expectation", concept);
-        }
-
         [Fact]
         public void IfClauseIsClosedOnceWhateverTheLastConditionJoins()
         {
-            RuleCondition level = LevelOf("Fire Team");
+            // The level reads only its concept's name; a Rule is built only with WPF loaded.
+            Rule concept = (Rule)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(Rule));
+            concept.RuleName = "Fire Team";
+            RuleCondition level = new RuleCondition("At Expectation", concept);
             level.Conditions.Add(new Condition(3, 0, "speed", "5", level));
             string output = "";
             level.writeData(ref output);
