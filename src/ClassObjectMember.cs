@@ -24,7 +24,7 @@ namespace SimileWorkbench
             _memberTypeDisplayStrings = new ObservableCollection<string>();
             // Type codes 0 to 3 are the ones listed; a type whose code is outside that range never
             // appears in the list.
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < (int)DataTypes.NUM_DATA_TYPES; i++)
             {
                 _memberTypeDisplayStrings.Add(ClassObject.getDataTypeStringFromCode(i));
             }

@@ -27,7 +27,7 @@ namespace SimileWorkbench
         {
             if ( _operatorDisplayStrings.Count == 0 )
             {
-                for ( int i = 0; i < 10; i++ )
+                for ( int i = 0; i < (int)OPERATORS.NUM_OPERATORS; i++ )
                 {
                     _operatorDisplayStrings.Add( Rule.getOperatorStringFromCode( i ) );
                 }
@@ -35,7 +35,7 @@ namespace SimileWorkbench
 
             if ( _conditionalOperatorDisplayStrings.Count == 0 )
             {
-                for ( int i = -1; i <= 1; i++ )
+                for ( int i = (int)OPERATORS.NONE; i <= (int)OPERATORS.OR; i++ )
                 {
                     _conditionalOperatorDisplayStrings.Add( Rule.getOperatorStringFromCode( i ) );
                 }
@@ -253,7 +253,7 @@ namespace SimileWorkbench
             outputString += this.ArgumentOperatorAsString + ' ';
             outputString += this._rightHandArgument + ' ';
 
-            if ( this._conditionOperator != -1 )
+            if ( this._conditionOperator != (int)OPERATORS.NONE )
             {
                 outputString += this.ConditionOperatorAsString + ' ';
             }

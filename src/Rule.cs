@@ -191,12 +191,12 @@ namespace SimileWorkbench
         /// </summary>
         void addCondition(int argOp, int conditionOp, string leftHandArg, string rightHandArg, ref RuleCondition ruleCondition)
         {
-            if (argOp < 0 || argOp >= 10)
+            if (argOp < (int)OPERATORS.AND || argOp >= (int)OPERATORS.NUM_OPERATORS)
             {
                 return;
             }
 
-            if (conditionOp >= 10)
+            if (conditionOp >= (int)OPERATORS.NUM_OPERATORS)
             {
                 return;
             }
@@ -530,70 +530,70 @@ namespace SimileWorkbench
             switch (op)
             {
                 case "None":
-                    return -1;
+                    return (int)OPERATORS.NONE;
 
                 case "&&":
-                    return 0;
+                    return (int)OPERATORS.AND;
 
                 case "||":
-                    return 1;
+                    return (int)OPERATORS.OR;
 
                 case "<":
-                    return 2;
+                    return (int)OPERATORS.LESS_THAN;
 
                 case ">":
-                    return 3;
+                    return (int)OPERATORS.GREATER_THAN;
 
                 case "<=":
-                    return 4;
+                    return (int)OPERATORS.LESS_THAN_OR_EQUAL_TO;
 
                 case ">=":
-                    return 5;
+                    return (int)OPERATORS.GREATER_THAN_OR_EQUAL_TO;
 
                 case "==":
-                    return 6;
+                    return (int)OPERATORS.EQUAL_TO;
 
                 case "!=":
-                    return 7;
+                    return (int)OPERATORS.NOT_EQUAL_TO;
 
                 case "and":
-                    return 0;
+                    return (int)OPERATORS.AND;
 
                 case "or":
-                    return 1;
+                    return (int)OPERATORS.OR;
 
                 case "equal_to":
-                    return 6;
+                    return (int)OPERATORS.EQUAL_TO;
 
                 case "not_equal_to":
-                    return 7;
+                    return (int)OPERATORS.NOT_EQUAL_TO;
 
                 case "less_than":
-                    return 2;
+                    return (int)OPERATORS.LESS_THAN;
 
                 case "less_than_or_equal":
-                    return 4;
+                    return (int)OPERATORS.LESS_THAN_OR_EQUAL_TO;
 
                 case "greater_than":
-                    return 3;
+                    return (int)OPERATORS.GREATER_THAN;
                     
                 case "greater_than_or_equal":
-                    return 5;
+                    return (int)OPERATORS.GREATER_THAN_OR_EQUAL_TO;
 
                 case "= str-compare":
-                    return 8;
+                    return (int)OPERATORS.STR_EQUAL_TO;
 
                 case "!= str-compare":
-                    return 9;
+                    return (int)OPERATORS.STR_NOT_EQUAL_TO;
 
                 case "str-equal":
-                    return 8;
+                    return (int)OPERATORS.STR_EQUAL_TO;
 
                 case "str-notequal":
-                    return 9;
+                    return (int)OPERATORS.STR_NOT_EQUAL_TO;
 
                 default:
-                    return -1;
+                    return (int)OPERATORS.NONE;
             }
         }
 
@@ -604,44 +604,44 @@ namespace SimileWorkbench
         /// </summary>
         public static string getOperatorStringFromCode(int code)
         {
-            if (code >= 10)
+            if (code >= (int)OPERATORS.NUM_OPERATORS)
             {
                 return null;
             }
 
             switch (code)
             {
-                case -1:
+                case (int)OPERATORS.NONE:
                     return "None";
 
-                case 0:
+                case (int)OPERATORS.AND:
                     return "&&";
 
-                case 1:
+                case (int)OPERATORS.OR:
                     return "||";
 
-                case 2:
+                case (int)OPERATORS.LESS_THAN:
                     return "<";
 
-                case 3:
+                case (int)OPERATORS.GREATER_THAN:
                     return ">";
 
-                case 4:
+                case (int)OPERATORS.LESS_THAN_OR_EQUAL_TO:
                     return "<=";
 
-                case 5:
+                case (int)OPERATORS.GREATER_THAN_OR_EQUAL_TO:
                     return ">=";
 
-                case 6:
+                case (int)OPERATORS.EQUAL_TO:
                     return "==";
 
-                case 7:
+                case (int)OPERATORS.NOT_EQUAL_TO:
                     return "!=";
 
-                case 8:
+                case (int)OPERATORS.STR_EQUAL_TO:
                     return "str-equal";
 
-                case 9:
+                case (int)OPERATORS.STR_NOT_EQUAL_TO:
                     return "str-notequal";
 
                 default:

@@ -161,7 +161,7 @@ namespace SimileWorkbench
             { 
                 this._conditions[ i ].writeData( ref outputString );
             }
-            if ( i == 0 || this._conditions[ i - 1 ].ConditionOperator != -1 )
+            if ( i == 0 || this._conditions[ i - 1 ].ConditionOperator != (int)OPERATORS.NONE )
             {
                 outputString += ")\n";
             }

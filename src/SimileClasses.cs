@@ -335,10 +335,10 @@ namespace SimileWorkbench
         {
             switch (dataType)
             {
-                case 0: return "Integer";
-                case 1: return "Double";
-                case 2: return "Boolean";
-                case 3: return "String";
+                case (int)DataTypes.Integer: return "Integer";
+                case (int)DataTypes.Double: return "Double";
+                case (int)DataTypes.Boolean: return "Boolean";
+                case (int)DataTypes.String: return "String";
                 default: return "Invalid Type";
             }
         }

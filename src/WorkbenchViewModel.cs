@@ -1434,8 +1434,7 @@ namespace SimileWorkbench
 
         /// <summary>
         /// When the left argument names a known enum (e.g. Color.Red), this quotes the value and
-        /// changes operators 6 and 7 into 8 and 9. What those codes mean is defined by Rule and
-        /// Condition.
+        /// changes the == and != operators into their string-compare forms.
         /// </summary>
         private void formatEnumArgument(ref string enumArg, ref string valueArg, ref int argOperator)
         {
@@ -1456,10 +1455,10 @@ namespace SimileWorkbench
                         {
                             valueArg += '\"';
                         }
-                        if ( argOperator == 6 )
-                            argOperator = 8;
-                        if (argOperator == 7)
-                            argOperator = 9;
+                        if ( argOperator == (int)OPERATORS.EQUAL_TO )
+                            argOperator = (int)OPERATORS.STR_EQUAL_TO;
+                        if (argOperator == (int)OPERATORS.NOT_EQUAL_TO)
+                            argOperator = (int)OPERATORS.STR_NOT_EQUAL_TO;
 
                     }
                 }
@@ -1564,14 +1563,14 @@ namespace SimileWorkbench
                 warnings += "Right Hand Argument is blank.\n";
             }
 
-            if (_newArgOperator < 0)
+            if (_newArgOperator < (int)OPERATORS.AND)
             {
                 arg = true;
                 warnings += "Argument Operator not set.\n";
             }
             // Only values below -1 are refused. The default of -1 is allowed through and reaches
             // the rule unchanged.
-            if (_newConditionOperator < -1)
+            if (_newConditionOperator < (int)OPERATORS.NONE)
             {
                 arg = true;
                 warnings += "Conditional Operator not set.\n";
@@ -2053,7 +2052,7 @@ namespace SimileWorkbench
         }
 
         /// <summary>
-        /// Adds the nested concept as a condition with operator code 6 at the chosen level of the
+        /// Adds the nested concept as a condition with operator == at the chosen level of the
         /// super concept. The nested concept's name is the left argument and its level is the right
         /// argument. It needs a selected concept.
         /// </summary>
@@ -2092,17 +2091,17 @@ namespace SimileWorkbench
                 
                 if (this._superConceptConditionLevel == "At Expectation")
                 {
-                    this._selectedRule.addAtExpectationCondition(6, newConditionOperator, this._nestedConceptName, this._nestedConceptConditionLevel); 
+                    this._selectedRule.addAtExpectationCondition((int)OPERATORS.EQUAL_TO, newConditionOperator, this._nestedConceptName, this._nestedConceptConditionLevel); 
                     return;
                 }
                 else if (this._superConceptConditionLevel == "Above Expectation")
                 {
-                    this._selectedRule.addAboveExpectationCondition(6, newConditionOperator, this._nestedConceptName, this._nestedConceptConditionLevel);
+                    this._selectedRule.addAboveExpectationCondition((int)OPERATORS.EQUAL_TO, newConditionOperator, this._nestedConceptName, this._nestedConceptConditionLevel);
                     return;
                 }
                 else if (this._superConceptConditionLevel == "Below Expectation")
                 {
-                    this._selectedRule.addBelowExpectationCondition(6, newConditionOperator, this._nestedConceptName, this._nestedConceptConditionLevel);
+                    this._selectedRule.addBelowExpectationCondition((int)OPERATORS.EQUAL_TO, newConditionOperator, this._nestedConceptName, this._nestedConceptConditionLevel);
                     return;
                 }
             }
@@ -2745,8 +2744,8 @@ namespace SimileWorkbench
         private string _newConditionLevel = "";
         private string _newLeftHandArg = "";
         private string _newRightHandArg = "";
-        private int _newArgOperator = -1;
-        private int _newConditionOperator = -1;
+        private int _newArgOperator = (int)OPERATORS.NONE;
+        private int _newConditionOperator = (int)OPERATORS.NONE;
         private ObservableCollection<String> _conditionFunctions = null;
         private List<bool> _conditionFunctionReturnsObject = null;
 
