@@ -20,7 +20,7 @@ namespace SimileWorkbench
 
         private void ProjectName_KeyUp( object sender, System.Windows.Input.KeyEventArgs e )
         {
-            if ( e.Key == Key.Return || e.Key == System.Windows.Input.Key.Return )
+            if ( e.Key == Key.Return )
             {
                 // The dialog only closes once the bound view model holds a non-empty name, so
                 // Enter on an empty box does nothing; the binding updates on every keystroke, so

@@ -162,7 +162,7 @@ namespace SimileWorkbench.Exporter
                 if (line.Contains("<resources>"))
                     break;
             }
-            while (true == !readingStream.EndOfStream)
+            while (!readingStream.EndOfStream)
             {
                 string line = readingStream.ReadLine();
 

@@ -122,9 +122,8 @@ namespace SimileWorkbench.Importer
                     // didn't find the rule, add it
                     if (!found)
                     {
-                        string addedRuleName = allRules[i];
                         Rule tempRule = new Rule(_vm, null);
-                        tempRule.RuleName = addedRuleName;
+                        tempRule.RuleName = allRules[i];
                         if (endConceptNodeName.Replace(" ", string.Empty).Replace("_", string.Empty).ToLower() == nameToSearch)
                         {
                             tempRule.EndConcept = true;
@@ -237,9 +236,8 @@ namespace SimileWorkbench.Importer
                     if (!foundRuleAlready)
                     {
                         // create new rule
-                        string tempRuleName = ruleName;
                         Rule tempNewRule = new Rule(_vm, null);
-                        tempNewRule.RuleName = tempRuleName;
+                        tempNewRule.RuleName = ruleName;
                         tempNewRule.DefaultAssessment = tempDefaultAssessment;
                         _vm.Rules.Add(tempNewRule);
                     }

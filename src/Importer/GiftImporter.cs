@@ -140,19 +140,18 @@ namespace SimileWorkbench.Importer
 
         public List<Tuple<string, string>> parseJsonProperty(Newtonsoft.Json.Linq.JProperty subValue)
         {
-            var key = subValue;
             List<Tuple<string, string>> retval = new List<Tuple<string, string>>();
-            var type = key.Value.Type.ToString();
+            var type = subValue.Value.Type.ToString();
             if (type == "String")
             {
-                retval.Add(new Tuple<string, string>(key.Name, key.Value.ToString()));
+                retval.Add(new Tuple<string, string>(subValue.Name, subValue.Value.ToString()));
             }
             else if (type == "Object")
             {
                 // It's a nested object!
                 // Parse it, and then combine the key/value
                 // into one!
-                foreach (Newtonsoft.Json.Linq.JObject jo in ((Newtonsoft.Json.Linq.JToken)key).Children())
+                foreach (Newtonsoft.Json.Linq.JObject jo in subValue.Children())
                 {
                     Newtonsoft.Json.Linq.JToken propertyValue = null;
                     jo.TryGetValue("ClassName", out propertyValue);
@@ -165,7 +164,7 @@ namespace SimileWorkbench.Importer
             }
             // A string property is already added above.
             if (type != "String")
-                retval.Add(new Tuple<string, string>(key.Name, key.Value.ToString()));
+                retval.Add(new Tuple<string, string>(subValue.Name, subValue.Value.ToString()));
             return retval;
         }
 

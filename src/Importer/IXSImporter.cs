@@ -208,7 +208,7 @@ namespace SimileWorkbench.Importer
             int ruleCount = getRuleCount();
             // Every getter is passed this buffer with a 4096 size limit; the native side fills it
             // with one JSON record for each index.
-            StringBuilder buffer = new StringBuilder((int)4096);
+            StringBuilder buffer = new StringBuilder(4096);
             for (int i = 0; i < ruleCount; ++i)
             {
                 buffer.Clear();
@@ -326,7 +326,7 @@ namespace SimileWorkbench.Importer
         private void parseEnums()
         {
             int enumCount = getEnumCount();
-            StringBuilder buffer = new StringBuilder((int)4096);
+            StringBuilder buffer = new StringBuilder(4096);
             for (int i = 0; i < enumCount; ++i)
             {
                 buffer.Clear();
@@ -371,7 +371,7 @@ namespace SimileWorkbench.Importer
             int transitionCount = getTransitionCount();
             // This buffer starts at 4069, not 4096, and Capacity is what gets passed as the size
             // limit.
-            StringBuilder buffer = new StringBuilder((int)4069);
+            StringBuilder buffer = new StringBuilder(4069);
             for (int i = 0; i < transitionCount; ++i)
             {
                 buffer.Clear();
@@ -421,7 +421,7 @@ namespace SimileWorkbench.Importer
         private void parseTactics()
         {
             int tacticCount = getTacticCount();
-            StringBuilder buffer = new StringBuilder((int)4096);
+            StringBuilder buffer = new StringBuilder(4096);
             for (int i = 0; i < tacticCount; ++i)
             {
                 buffer.Clear();
@@ -497,7 +497,7 @@ namespace SimileWorkbench.Importer
         private void parseObjectDefinitions()
         {
             int objCount = getObjectCount();
-            StringBuilder buffer = new StringBuilder((int)4096);
+            StringBuilder buffer = new StringBuilder(4096);
             for (int i = 0; i < objCount; ++i)
             {
                 buffer.Clear();
@@ -550,7 +550,7 @@ namespace SimileWorkbench.Importer
         private void parseSegmentInfo()
         {
             int segCount = getLineSegment3DCount();
-            StringBuilder buffer = new StringBuilder((int)4096);
+            StringBuilder buffer = new StringBuilder(4096);
             // Every segment record is added, including ones whose fields are all missing; those
             // end up as empty strings.
             for (int i = 0; i < segCount; ++i)
@@ -565,8 +565,6 @@ namespace SimileWorkbench.Importer
                 importedSegmentInfo.XEndName = jsonImportedObject.Value<string>("X End Name") ?? "";
                 importedSegmentInfo.YStartName = jsonImportedObject.Value<string>("Y Start Name") ?? "";
                 importedSegmentInfo.YEndName = jsonImportedObject.Value<string>("Y End Name") ?? "";
-                importedSegmentInfo.YEndName = jsonImportedObject.Value<string>("Z Start Name") ?? "";
-                importedSegmentInfo.YEndName = jsonImportedObject.Value<string>("Y End Name") ?? "";
                 importedSegmentInfo.ZStartName = jsonImportedObject.Value<string>("Z Start Name") ?? "";
                 importedSegmentInfo.ZEndName = jsonImportedObject.Value<string>("Z End Name") ?? "";
 
@@ -577,7 +575,7 @@ namespace SimileWorkbench.Importer
         private void parsePointInfo()
         {
             int pointCount = getPoint3DCount();
-            StringBuilder buffer = new StringBuilder((int)4096);
+            StringBuilder buffer = new StringBuilder(4096);
             // Point records are added without any check on their names, the same way as segments.
             for (int i = 0; i < pointCount; ++i)
             {
@@ -599,7 +597,7 @@ namespace SimileWorkbench.Importer
         private void parseObjectInstances()
         {
             int objCount = getObjectInstanceCount();
-            StringBuilder buffer = new StringBuilder((int)4096);
+            StringBuilder buffer = new StringBuilder(4096);
             for (int i = 0; i < objCount; ++i)
             {
                 buffer.Clear();

@@ -54,8 +54,6 @@ namespace SimileWorkbench.Importer
                 using (StreamReader reader = new StreamReader(filename))
                 {
                     var jsonFile = reader.ReadToEnd();
-                    var stringreader = new StringReader(jsonFile);
-                    JsonReader readerJ = new JsonTextReader(stringreader);
                     // The whole file must be a JSON array at the top level; any other root throws
                     // and ends up in the catch below, and no class is imported.
                     var jarray = JArray.Parse(jsonFile);
@@ -81,20 +79,19 @@ namespace SimileWorkbench.Importer
 
         public List<Tuple<string, string>> parseJsonProperty(JProperty subValue)
         {
-            JProperty x = subValue;
             List<Tuple<string, string>> result = new List<Tuple<string, string>>();
-            var type = x.Value.Type.ToString();
+            var type = subValue.Value.Type.ToString();
             switch (type)
             {
                 case "String":
                     {
-                        result.Add(new Tuple<string, string>(x.Name, x.Value.ToString()));
+                        result.Add(new Tuple<string, string>(subValue.Name, subValue.Value.ToString()));
                         break;
                     }
                 case "Object":
                     {
                         JToken outJTok;
-                        var children = x.Children();
+                        var children = subValue.Children();
                         foreach (JObject o in children)
                         {
                             outJTok = null;
@@ -116,7 +113,7 @@ namespace SimileWorkbench.Importer
             }
             // A string value is already added by its case above.
             if (type != "String")
-                result.Add(new Tuple<string, string>(x.Name, x.Value.ToString()));
+                result.Add(new Tuple<string, string>(subValue.Name, subValue.Value.ToString()));
             return result;
         }
 
