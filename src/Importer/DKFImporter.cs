@@ -38,9 +38,9 @@ namespace SimileWorkbench.Importer
             _giftHomeWarningDisplayed = false;
             _lastIXSFileAttempt = "";
 
-            // Stays false once any element fails to parse. parseXMLElement returns true on
-            // success, which means the value means success despite its name.
-            bool hadError = true;
+            // Stays false once any element fails to parse; parseStrategy and parseXMLElement
+            // return true on success.
+            bool parsedOk = true;
             XmlReader reader = XmlReader.Create(filePath);
 
             // this string represents the name of the current concept
@@ -73,7 +73,7 @@ namespace SimileWorkbench.Importer
                             currentStrategy = reader.GetAttribute("name");
                             // parseStrategy reads ahead to p0:impl, so the parseXMLElement call
                             // below sees the reader at that later position.
-                            hadError = parseStrategy(ref reader) && hadError;
+                            parsedOk = parseStrategy(ref reader) && parsedOk;
                         }
                         else if (reader.Name == "conceptEnded")
                         {
@@ -81,7 +81,7 @@ namespace SimileWorkbench.Importer
                         }
                         // Runs for every element, including the concept, strategy and conceptEnded
                         // elements handled just above.
-                        hadError = parseXMLElement(ref reader, ref curConcept, ref currentStrategy) && hadError;
+                        parsedOk = parseXMLElement(ref reader, ref curConcept, ref currentStrategy) && parsedOk;
                         break;
                 }
 
@@ -134,7 +134,7 @@ namespace SimileWorkbench.Importer
                 }
             }
 
-            return hadError;
+            return parsedOk;
         }
 
         /// <summary>
@@ -338,19 +338,19 @@ namespace SimileWorkbench.Importer
                     case XmlNodeType.Element:
                         if (reader.Name == "performanceNode")
                         {
-                            string temp1 = reader.GetAttribute("name");
+                            string nodeName = reader.GetAttribute("name");
                         }
                         else if (reader.Name == "previous")
                         {
-                            string temp2 = reader.ReadElementContentAsString();
+                            string previousState = reader.ReadElementContentAsString();
                         }
                         else if (reader.Name == "current")
                         {
-                            string temp3 = reader.ReadElementContentAsString();
+                            string currentState = reader.ReadElementContentAsString();
                         }
                         else if (reader.Name == "strategyRef")
                         {
-                            string temp4 = reader.GetAttribute("name");
+                            string strategyName = reader.GetAttribute("name");
                             lookingForFinalElement = false;
                             workedOk = true;
                         }

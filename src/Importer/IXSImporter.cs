@@ -234,9 +234,9 @@ namespace SimileWorkbench.Importer
                     }
 
                     /// Get the transition function
-                    importedConcept = (jsonImportedRule.Value<string>("Transition") ?? "");
+                    String transition = jsonImportedRule.Value<string>("Transition") ?? "";
 
-                    if (importedConcept.Length > 0)
+                    if (transition.Length > 0)
                     {
                         /// Add the conditions
                         JToken expConditions;
@@ -265,7 +265,7 @@ namespace SimileWorkbench.Importer
                             // The "Transition" value picks which condition set receives every
                             // entry in "Values"; any name other than these three adds no
                             // conditions, though the rule is still stored below.
-                            switch (importedConcept.ToString())
+                            switch (transition)
                             {
                                 case "at_expectation":
                                     newRule.addAtExpectationCondition(argOpCode, condOpCode, leftHandArg, rightHandArg);
@@ -283,10 +283,10 @@ namespace SimileWorkbench.Importer
                         if (defaultCond.Length > 0)
                         {
                             String outputString = jsonImportedRule.Value<string>("output") ?? "";
-                            switch (importedConcept.ToString())
+                            switch (transition)
                             {
                                 case "at_expectation":
-                                    newRule.AtExpectationConditions.DefaultState = defaultCond.ToString();
+                                    newRule.AtExpectationConditions.DefaultState = defaultCond;
                                     if (outputString.Length > 0)
                                     {
                                         // The output text is inserted between quotes without
@@ -296,14 +296,14 @@ namespace SimileWorkbench.Importer
                                     }
                                     break;
                                 case "above_expectation":
-                                    newRule.AboveExpectationConditions.DefaultState = defaultCond.ToString();
+                                    newRule.AboveExpectationConditions.DefaultState = defaultCond;
                                     if (outputString.Length > 0)
                                     {
                                         newRule.addAboveExpectationCommand("Output( \"" + outputString + "\" )");
                                     }
                                     break;
                                 case "below_expectation":
-                                    newRule.BelowExpectationConditions.DefaultState = defaultCond.ToString();
+                                    newRule.BelowExpectationConditions.DefaultState = defaultCond;
                                     if (outputString.Length > 0)
                                     {
                                         newRule.addBelowExpectationCommand("Output( \"" + outputString + "\" )");
@@ -382,10 +382,10 @@ namespace SimileWorkbench.Importer
                 String tactic = "";
 
                 JObject jsonTransition = JObject.Parse(buffer.ToString());
-                JToken concept;
-                if (jsonTransition.TryGetValue("Values", out concept))
+                JToken values;
+                if (jsonTransition.TryGetValue("Values", out values))
                 {
-                    for (JToken dataResult = concept.First; dataResult != null; dataResult = dataResult.Next)
+                    for (JToken dataResult = values.First; dataResult != null; dataResult = dataResult.Next)
                     {
                         // Each entry holds one property; its name is the field's key.
                         String key = ((JProperty)dataResult.First).Name;
@@ -428,22 +428,22 @@ namespace SimileWorkbench.Importer
                 getImportedTactic(i, buffer, buffer.Capacity);
 
                 JObject jsonImportedTactic = JObject.Parse(buffer.ToString());
-                JToken concept;
-                if (jsonImportedTactic.TryGetValue("Values", out concept))
+                JToken values;
+                if (jsonImportedTactic.TryGetValue("Values", out values))
                 {
                     String parentConcept = "";
-                    String behaviorType = "";
+                    String tacticName = "";
                     String message = "";
                     
-                    String tacticTactic = "";
-                    String tacticDKFFunc = "";
+                    String tacticType = "";
+                    String tacticDKFStrategyHandler = "";
                     String tacticDKFKeyName = "";
                     String tacticAudioFile = "";
                     
-                    // The record's ObjectName, not a field inside Values, gives the behavior type.
-                    behaviorType = jsonImportedTactic.Value<string>("ObjectName") ?? "";
+                    // The record's ObjectName, not a field inside Values, gives the tactic's name.
+                    tacticName = jsonImportedTactic.Value<string>("ObjectName") ?? "";
 
-                    for (JToken dataResult = concept.First; dataResult != null; dataResult = dataResult.Next)
+                    for (JToken dataResult = values.First; dataResult != null; dataResult = dataResult.Next)
                     {
                         // Each entry holds one property; its name is the field's key.
                         String arg = ((JProperty)dataResult.First).Name;
@@ -457,11 +457,11 @@ namespace SimileWorkbench.Importer
                         }
                         else if (arg == "Type")
                         {
-                            tacticTactic = dataResult.Value<string>("Type");
+                            tacticType = dataResult.Value<string>("Type");
                         }
                         else if (arg == "DKFStrategyHandler")
                         {
-                            tacticDKFFunc = dataResult.Value<string>("DKFStrategyHandler");
+                            tacticDKFStrategyHandler = dataResult.Value<string>("DKFStrategyHandler");
                         }
                         else if (arg == "DKFKeyName")
                         {
@@ -475,18 +475,18 @@ namespace SimileWorkbench.Importer
 
                     if (_importedRules.ContainsKey(parentConcept))
                     {
-                        Rule rs = _importedRules[parentConcept];
+                        Rule parentRule = _importedRules[parentConcept];
 
                         // A non-empty Audio value makes this an audio tactic and the message text
                         // is ignored; otherwise it becomes a message tactic, even when every field
                         // is empty.
                         if (tacticAudioFile.Length > 0)
                         {
-                            rs.RuleTactics.addAudioTactic(behaviorType, tacticTactic, tacticAudioFile, tacticDKFKeyName, tacticDKFFunc);
+                            parentRule.RuleTactics.addAudioTactic(tacticName, tacticType, tacticAudioFile, tacticDKFKeyName, tacticDKFStrategyHandler);
                         }
                         else
                         {
-                            rs.RuleTactics.addMessageTactic(behaviorType, tacticTactic, message, tacticDKFKeyName, tacticDKFFunc);
+                            parentRule.RuleTactics.addMessageTactic(tacticName, tacticType, message, tacticDKFKeyName, tacticDKFStrategyHandler);
                         }
                     }
                 }
