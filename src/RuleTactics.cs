@@ -79,11 +79,11 @@ namespace SimileWorkbench
         /// Same as the shorter overload, with the key name and strategy handler set before the
         /// tactic is added to any list.
         /// </summary>
-        public void addMessageTactic(string tacticName, string tacticType, string message, string dkfKeyName, string dkfStratgeyHandler)
+        public void addMessageTactic(string tacticName, string tacticType, string message, string dkfKeyName, string dkfStrategyHandler)
         {
             MessageTactic tac = new MessageTactic(tacticName, tacticType, message, this);
             tac.DKFKeyName = dkfKeyName;
-            tac.DKFStrategyHandler = dkfStratgeyHandler;
+            tac.DKFStrategyHandler = dkfStrategyHandler;
             _tacticsCollection.Add(tac);
             _messageTacticsCollection.Add(tac);
             OnPropertyChanged("MessageTacticsVisible");
@@ -99,11 +99,11 @@ namespace SimileWorkbench
             OnPropertyChanged("AudioTacticsVisible");
         }
 
-        public void addAudioTactic(string tacticName, string tacticType, string audio, string dkfKeyName, string dkfStratgeyHandler)
+        public void addAudioTactic(string tacticName, string tacticType, string audio, string dkfKeyName, string dkfStrategyHandler)
         {
             AudioTactic tac = new AudioTactic(tacticName, tacticType, audio, this);
             tac.DKFKeyName = dkfKeyName;
-            tac.DKFStrategyHandler = dkfStratgeyHandler;
+            tac.DKFStrategyHandler = dkfStrategyHandler;
             _tacticsCollection.Add(tac);
             _audioTacticsCollection.Add(tac);
             OnPropertyChanged("AudioTacticsVisible");

@@ -17,7 +17,7 @@ namespace SimileWorkbench
         /// non-null.
         /// </summary>
         private readonly Tactic transitionTactic;
-        private PropertyChangedEventHandler h;
+        private PropertyChangedEventHandler propertyChangedHandler;
         private string tacticRef;
 
         private string parentRuleName;
@@ -91,25 +91,25 @@ namespace SimileWorkbench
         {
             add
             {
-                PropertyChangedEventHandler handler = this.h;
+                PropertyChangedEventHandler handler = this.propertyChangedHandler;
                 PropertyChangedEventHandler comparand;
                 do
                 {
                     comparand = handler;
-                    PropertyChangedEventHandler handler3 = (PropertyChangedEventHandler)Delegate.Combine(comparand, value);
-                    handler = System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref this.h, handler3, comparand);
+                    PropertyChangedEventHandler newHandler = (PropertyChangedEventHandler)Delegate.Combine(comparand, value);
+                    handler = System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref this.propertyChangedHandler, newHandler, comparand);
                 }
                 while (handler != comparand);
             }
             remove
             {
-                PropertyChangedEventHandler handler = this.h;
+                PropertyChangedEventHandler handler = this.propertyChangedHandler;
                 PropertyChangedEventHandler comparand;
                 do
                 {
                     comparand = handler;
-                    PropertyChangedEventHandler handler3 = (PropertyChangedEventHandler)Delegate.Remove(comparand, value);
-                    handler = System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref this.h, handler3, comparand);
+                    PropertyChangedEventHandler newHandler = (PropertyChangedEventHandler)Delegate.Remove(comparand, value);
+                    handler = System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref this.propertyChangedHandler, newHandler, comparand);
                 }
                 while (handler != comparand);
             }
@@ -121,9 +121,9 @@ namespace SimileWorkbench
         /// </summary>
         public void OnPropertyChanged(string propertyName)
         {
-            if (this.h != null)
+            if (this.propertyChangedHandler != null)
             {
-                this.h(this, new PropertyChangedEventArgs(propertyName));
+                this.propertyChangedHandler(this, new PropertyChangedEventArgs(propertyName));
             }
         }
 

@@ -137,14 +137,14 @@ namespace SimileWorkbench
             _simileEnums = new SimileEnums(this);
             _objectInstances = new ObjectInstancesContainer(this);
 
-            _point2DContainer = new Point3DInfoContainer(this);
+            _pointContainer = new Point3DInfoContainer(this);
             _segmentContainer = new LineSegment3DInfoContainer(this);
 
             // SchemaViewCollection is a CompositeCollection, so adding these containers puts them
             // straight into the tree view.
             _schemaViewCollection.Add(_simileClasses);
             _schemaViewCollection.Add(_simileEnums);
-            _schemaViewCollection.Add(_point2DContainer);
+            _schemaViewCollection.Add(_pointContainer);
             _schemaViewCollection.Add(_segmentContainer);
             _schemaViewCollection.Add(_objectInstances);
 
@@ -256,7 +256,7 @@ namespace SimileWorkbench
 
         public Point3DInfoContainer PointInfoContainer
         {
-            get { return _point2DContainer; }
+            get { return _pointContainer; }
         }
 
         public LineSegment3DInfoContainer SegmentInfoContainer
@@ -1011,7 +1011,7 @@ namespace SimileWorkbench
             }
             for (int i = 0; i < importer.ImportedPointInfo.Count; i++)
             {
-                this._point2DContainer.PointData.Add(importer.ImportedPointInfo[i]);
+                this._pointContainer.PointData.Add(importer.ImportedPointInfo[i]);
             }
             for (int i = 0; i < importer.ImportedSegmentInfo.Count; i++)
             {
@@ -1290,7 +1290,7 @@ namespace SimileWorkbench
         {
             this._syntaxText = "";
 
-            this._point2DContainer.writeData(ref _syntaxText);
+            this._pointContainer.writeData(ref _syntaxText);
             this._segmentContainer.writeData(ref _syntaxText);
             this._objectInstances.writeData(ref _syntaxText);
 
@@ -1356,7 +1356,7 @@ namespace SimileWorkbench
             this._rules.Clear();
             this._simileClasses.ClassObjects.Clear();
             this._objectInstances.Objects.Clear();
-            this._point2DContainer.PointData.Clear();
+            this._pointContainer.PointData.Clear();
             this._segmentContainer.Segments.Clear();
             for (int i = 0; i < this._simileEnums.Enums.Count; i++)
             {
@@ -1386,7 +1386,7 @@ namespace SimileWorkbench
                 }
                 for (int i = 0; i < importer.ImportedPointInfo.Count; i++)
                 {
-                    this._point2DContainer.PointData.Add(importer.ImportedPointInfo[i]);
+                    this._pointContainer.PointData.Add(importer.ImportedPointInfo[i]);
                 }
                 for (int i = 0; i < importer.ImportedSegmentInfo.Count; i++)
                 {
@@ -1420,7 +1420,7 @@ namespace SimileWorkbench
                 if (this._selectedObjInstance != null)
                     this.SelectedObjectInstance = this._objectInstances.Objects.FirstOrDefault(instance => instance.ObjectName == this._selectedObjInstance.ObjectName);
                 if (this._selectedPoint != null)
-                    this.SelectedPoint = this._point2DContainer.PointData.FirstOrDefault(point => point.PointName == this._selectedPoint.PointName);
+                    this.SelectedPoint = this._pointContainer.PointData.FirstOrDefault(point => point.PointName == this._selectedPoint.PointName);
                 if (this._selectedLineSegment != null)
                     this.SelectedLineSegment = this._segmentContainer.Segments.FirstOrDefault(segment => segment.SegmentName == this._selectedLineSegment.SegmentName);
             }
@@ -2561,10 +2561,10 @@ namespace SimileWorkbench
 
         public void addNewPointObject()
         {
-            Point3DInfo newPointObj = new Point3DInfo(this._point2DContainer);
+            Point3DInfo newPointObj = new Point3DInfo(this._pointContainer);
             newPointObj.PointName = String.Format("unnamedPoint{0}", new Random().Next());
 
-            this._point2DContainer.PointData.Add(newPointObj);
+            this._pointContainer.PointData.Add(newPointObj);
         }
 
         public void addNewLineSegmentObject()
@@ -2643,13 +2643,13 @@ namespace SimileWorkbench
 
         public void removePointObject(string pointName)
         {
-            for (int i = 0; i < this._point2DContainer.PointData.Count; i++)
+            for (int i = 0; i < this._pointContainer.PointData.Count; i++)
             {
-                if (this._point2DContainer.PointData[i].PointName == pointName)
+                if (this._pointContainer.PointData[i].PointName == pointName)
                 {
                     if (_selectedPoint != null && _selectedPoint.PointName == pointName)
                         this.SelectedPoint = null;
-                    this._point2DContainer.PointData.RemoveAt(i);
+                    this._pointContainer.PointData.RemoveAt(i);
                     return;
                 }
             }
@@ -2694,7 +2694,7 @@ namespace SimileWorkbench
             this._simileClasses.ClassObjects.Clear();
             this._objectInstances.Objects.Clear();
             this._segmentContainer.Segments.Clear();
-            this._point2DContainer.PointData.Clear();
+            this._pointContainer.PointData.Clear();
         }
 
         public void clearSelectedObjects()
@@ -2717,7 +2717,7 @@ namespace SimileWorkbench
         private SimileEnums _simileEnums = null;
         private ObjectInstancesContainer _objectInstances = null;
 
-        private Point3DInfoContainer _point2DContainer = null;
+        private Point3DInfoContainer _pointContainer = null;
         private LineSegment3DInfoContainer _segmentContainer = null;
 
         private System.Collections.IList _schemaViewCollection;

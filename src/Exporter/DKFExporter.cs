@@ -198,7 +198,7 @@ namespace SimileWorkbench.Exporter
         /// underscore: "not_started" becomes "NotStarted". Later underscores are kept. An empty
         /// string throws, and so does a trailing underscore.
         /// </summary>
-        private string convertStateToDKFFormmat(string state)
+        private string convertStateToDKFFormat(string state)
         {
             int tempIndex;
             string outputString = "";
