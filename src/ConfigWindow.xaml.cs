@@ -100,9 +100,9 @@ namespace SimileWorkbench
             {
                 int num = 0;
 
-                foreach (Dictionary<string, string> asocia in this._properties.Values)
+                foreach (Dictionary<string, string> section in this._properties.Values)
                 {
-                    num += asocia.Count;
+                    num += section.Count;
                 }
 
                 return num;
@@ -180,9 +180,9 @@ namespace SimileWorkbench
             {
                 byte[] info;
 
-                foreach (Dictionary<string, string> asso in this._properties.Values)
+                foreach (Dictionary<string, string> section in this._properties.Values)
                 {
-                    foreach (KeyValuePair<string, string> item in asso)
+                    foreach (KeyValuePair<string, string> item in section)
                     {
                         // Each line is: KEY "value". Quotes inside a value are not escaped. GetBytes
                         // on a char array writes no byte-order mark.
@@ -226,43 +226,43 @@ namespace SimileWorkbench
         {
             // Each key is looked up in every section, and the first section that has it wins. Keys
             // must therefore be unique across sections.
-            KeyValuePair<string, string> sett = (KeyValuePair<string, string>)(((ListViewItem)sender).Content);
+            KeyValuePair<string, string> setting = (KeyValuePair<string, string>)(((ListViewItem)sender).Content);
             string selectedPath = "";
-            Dictionary<string, string> allconts = null;
+            Dictionary<string, string> section = null;
 
-            foreach (Dictionary<string,string> cont in this._properties.Values)
+            foreach (Dictionary<string,string> candidate in this._properties.Values)
             {
-                if (cont.ContainsKey(sett.Key))
+                if (candidate.ContainsKey(setting.Key))
                 {
-                    allconts = cont;
+                    section = candidate;
                     break;
                 }
             }
 
-            if (allconts == null)
+            if (section == null)
             {
                 return;
             }
 
             // Keys containing "DLL" pick a file. All other keys pick a folder.
-            if (sett.Key.Contains("DLL"))
+            if (setting.Key.Contains("DLL"))
             {
                 var dialog = new System.Windows.Forms.OpenFileDialog();
-                if (string.IsNullOrEmpty(allconts[sett.Key]))
+                if (string.IsNullOrEmpty(section[setting.Key]))
                 {
                     // A key with no underscore gives IndexOf -1, and Substring throws. A missing
                     // *_HOME key in the same section throws KeyNotFoundException.
-                    int intNum = sett.Key.IndexOf("_");
-                    string tmpKey = sett.Key.Substring(0, intNum) + "_HOME";
+                    int underscoreIndex = setting.Key.IndexOf("_");
+                    string homeKey = setting.Key.Substring(0, underscoreIndex) + "_HOME";
 
-                    if (!string.IsNullOrEmpty(allconts[tmpKey]))
+                    if (!string.IsNullOrEmpty(section[homeKey]))
                     {
-                        dialog.InitialDirectory = allconts[tmpKey];
+                        dialog.InitialDirectory = section[homeKey];
                     }
                 }
                 else
                 {
-                    dialog.InitialDirectory = allconts[sett.Key];
+                    dialog.InitialDirectory = section[setting.Key];
                 }                
                 if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
@@ -273,22 +273,22 @@ namespace SimileWorkbench
             else
             {
                 var dialog = new System.Windows.Forms.FolderBrowserDialog();
-                if (string.IsNullOrEmpty(allconts[sett.Key]))
+                if (string.IsNullOrEmpty(section[setting.Key]))
                 {
-                    if (!sett.Key.Contains("_HOME"))
+                    if (!setting.Key.Contains("_HOME"))
                     {
-                        int intNum = sett.Key.IndexOf("_");
-                        string tmpKey = sett.Key.Substring(0, intNum) + "_HOME";
+                        int underscoreIndex = setting.Key.IndexOf("_");
+                        string homeKey = setting.Key.Substring(0, underscoreIndex) + "_HOME";
 
-                        if (!string.IsNullOrEmpty(allconts[tmpKey]))
+                        if (!string.IsNullOrEmpty(section[homeKey]))
                         {
-                            dialog.SelectedPath = allconts[tmpKey];
+                            dialog.SelectedPath = section[homeKey];
                         }
                     }
                 }
                 else
                 {
-                    dialog.SelectedPath = allconts[sett.Key];
+                    dialog.SelectedPath = section[setting.Key];
                 }
                 if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
@@ -303,7 +303,7 @@ namespace SimileWorkbench
             // Cancel leaves selectedPath empty, so the old value is kept.
             if (!string.IsNullOrEmpty(selectedPath))
             {
-                allconts[sett.Key] = selectedPath;
+                section[setting.Key] = selectedPath;
             }
 
             this._settingsListView.Items.Refresh();
@@ -315,11 +315,11 @@ namespace SimileWorkbench
         /// </summary>
         private void ColumnResize()
         {
-            GridView _gridview = this._settingsListView.View as GridView;
+            GridView gridView = this._settingsListView.View as GridView;
 
-            if (_gridview != null)
+            if (gridView != null)
             {
-                foreach (GridViewColumn c in _gridview.Columns)
+                foreach (GridViewColumn c in gridView.Columns)
                 {
                     if (double.IsNaN(c.Width))
                     {
