@@ -18,7 +18,7 @@ namespace SimileWorkbench.Exporter
         {
             StreamWriter outputWriter = new StreamWriter(filePath);
 
-            var arr2 = new JArray();
+            var classArray = new JArray();
 
             // print out ontology
             for (int i = 0; i < classes.ClassObjects.Count; i++)
@@ -27,23 +27,23 @@ namespace SimileWorkbench.Exporter
                 var obj = new JObject();
 
                 // get the class
-                ClassObject temp = classes.ClassObjects[i];
+                ClassObject classObject = classes.ClassObjects[i];
 
                 // set class name
-                obj.Add("ClassName", temp.ClassName);
+                obj.Add("ClassName", classObject.ClassName);
 
                 // add all the members
-                foreach (ClassObjectMember x in temp.ClassMembers)
+                foreach (ClassObjectMember member in classObject.ClassMembers)
                 {
                     // define the property
-                    var newProp = new JProperty(x.MemberName, x.MemberType);
+                    var newProp = new JProperty(member.MemberName, member.MemberType);
 
                     // check if the property exists
                     JToken val = null; // used for Trygetvalue
                     // A member name that repeats within a class keeps its first type, because
                     // JObject.Add throws on a duplicate key. A member named "ClassName" is also
                     // dropped, since that key is already taken.
-                    if (!obj.TryGetValue(x.MemberName, out val))
+                    if (!obj.TryGetValue(member.MemberName, out val))
                     {
                         // add the property if it doesn't already exist
                         obj.Add(newProp);
@@ -51,11 +51,11 @@ namespace SimileWorkbench.Exporter
                 }
 
                 // add the object to the array
-                arr2.Add(obj);
+                classArray.Add(obj);
             }
             // The whole array is built in memory and written at once, so a failure while building
             // leaves the file created but empty.
-            outputWriter.WriteLine(arr2.ToString());
+            outputWriter.WriteLine(classArray.ToString());
 
 
             // close the file

@@ -179,13 +179,13 @@ namespace SimileWorkbench.Importer
                 var name = data.GetType().ToString();
                 if (name == "Newtonsoft.Json.Linq.JProperty")
                 {
-                    var keys = data as Newtonsoft.Json.Linq.JProperty;
-                    if (keys != null)
+                    var property = data as Newtonsoft.Json.Linq.JProperty;
+                    if (property != null)
                     {
-                        var type = keys.Value.Type.ToString();
+                        var type = property.Value.Type.ToString();
                         if (type == "String")
                         {
-                            retval.Add(new Tuple<string, string>(keys.Name, keys.Value.ToString()));
+                            retval.Add(new Tuple<string, string>(property.Name, property.Value.ToString()));
                         }
                         else if (type == "Object")
                         {
@@ -218,14 +218,14 @@ namespace SimileWorkbench.Importer
         {
             ClassObject retval = null;
             // An object with no "ClassName" key gives null, and no class is built for it.
-            string startingObject = objectValue["ClassName"]?.ToString();
-            if (startingObject == "EntityType")
+            string className = objectValue["ClassName"]?.ToString();
+            if (className == "EntityType")
             {
                 Console.WriteLine();
             }
-            if (startingObject != null)
+            if (className != null)
             {
-                retval = new ClassObject(startingObject, _parentViewModel.SimileClasses);
+                retval = new ClassObject(className, _parentViewModel.SimileClasses);
             }
             if (retval != null)
             {
@@ -238,26 +238,26 @@ namespace SimileWorkbench.Importer
                         Newtonsoft.Json.Linq.JArray Data = Newtonsoft.Json.Linq.JArray.Parse(property.Value.ToString());
                         foreach (Newtonsoft.Json.Linq.JObject value in Data.Children())
                         {
-                            foreach (var p in value.Properties())
+                            foreach (var childProperty in value.Properties())
                             {
-                                string key = p.Name;
-                                string val = p.Value.ToString();
-                                string pType = p.Value.Type.ToString();
-                                if (pType == "Object")
+                                string key = childProperty.Name;
+                                string val = childProperty.Value.ToString();
+                                string childType = childProperty.Value.Type.ToString();
+                                if (childType == "Object")
                                 {
-                                    Newtonsoft.Json.Linq.JObject so = (Newtonsoft.Json.Linq.JObject)p.Value;
+                                    Newtonsoft.Json.Linq.JObject nestedObject = (Newtonsoft.Json.Linq.JObject)childProperty.Value;
                                     // Empty nested objects are skipped, so no property is added
                                     // for them.
-                                    if (so.Count != 0)
+                                    if (nestedObject.Count != 0)
                                     {
                                         // Nested objects are built recursively but never added to
                                         // the imported map.
-                                        ClassObject subObject = createNewObject(so, false);
+                                        ClassObject subObject = createNewObject(nestedObject, false);
                                         if (subObject != null)
                                             retval.addProperty(subObject, key);
                                     }
                                 }
-                                else if (pType == "String")
+                                else if (childType == "String")
                                 {
                                     // Maps Java primitive names to wrapper names, so "int" and
                                     // "long" both become "Integer" and "float" becomes "Double".

@@ -62,9 +62,9 @@ namespace SimileWorkbench.Importer
                     // Each array element must be an object, since a non-object element makes the
                     // cast throw and stops the loop at that point. Classes built before it stay
                     // imported.
-                    foreach (JObject x in children)
+                    foreach (JObject objectValue in children)
                     {
-                        createNewObject(x, true);
+                        createNewObject(objectValue, true);
                     }
                 }
             }
@@ -90,17 +90,17 @@ namespace SimileWorkbench.Importer
                     }
                 case "Object":
                     {
-                        JToken outJTok;
+                        JToken classNameToken;
                         var children = subValue.Children();
-                        foreach (JObject o in children)
+                        foreach (JObject nestedObject in children)
                         {
-                            outJTok = null;
+                            classNameToken = null;
                             // Only a nested object that carries a "ClassName" key adds an entry;
                             // the others are passed over.
-                            o.TryGetValue("ClassName", out outJTok);
-                            if (outJTok != null)
+                            nestedObject.TryGetValue("ClassName", out classNameToken);
+                            if (classNameToken != null)
                             {
-                                var className = outJTok.ToString();
+                                var className = classNameToken.ToString();
                                 result.Add(new Tuple<string, string>("ClassName", className));
                             }
                         }
@@ -121,36 +121,36 @@ namespace SimileWorkbench.Importer
         {
             List<Tuple<string, string>> result = new List<Tuple<string, string>>();
             var children = value.Children();
-            foreach (var k in children)
+            foreach (var child in children)
             {
-                JProperty y;
-                var g = k.GetType().ToString();
-                switch (g)
+                JProperty property;
+                var childTypeName = child.GetType().ToString();
+                switch (childTypeName)
                 {
                     case "Newtonsoft.Json.Linq.JProperty":
                         {
-                            y = k as JProperty;
-                            if (y != null)
+                            property = child as JProperty;
+                            if (property != null)
                             {
-                                var type = y.Value.Type.ToString();
+                                var type = property.Value.Type.ToString();
                                 switch (type)
                                 {
                                     case "String":
                                         {
-                                            result.Add(new Tuple<string, string>(y.Name, y.Value.ToString()));
+                                            result.Add(new Tuple<string, string>(property.Name, property.Value.ToString()));
                                             break;
                                         }
                                     case "Object":
                                         {
-                                            var children2 = k.Children();
-                                            foreach (JToken r in children2)
+                                            var grandchildren = child.Children();
+                                            foreach (JToken grandchild in grandchildren)
                                             {
-                                                var res1 = parseJsonObject(r);
+                                                var subValue = parseJsonObject(grandchild);
                                                 // The nested pairs are joined with "/" using the
                                                 // default tuple text, so pairs ("A","x") and
                                                 // ("B","y") become "(A, x)/(B, y)".
-                                                var res2 = string.Join("/", res1);
-                                                result.Add(new Tuple<string, string>("ClassObject", res2));
+                                                var combinedValue = string.Join("/", subValue);
+                                                result.Add(new Tuple<string, string>("ClassObject", combinedValue));
                                             }
                                             break;
                                         }
@@ -163,12 +163,12 @@ namespace SimileWorkbench.Importer
                     case "Newtonsoft.Json.Linq.JObject":
                         {
                             // a subobject without a property name
-                            var children2 = k.Children();
-                            foreach (JToken r in children2)
+                            var grandchildren = child.Children();
+                            foreach (JToken grandchild in grandchildren)
                             {
-                                var res1 = parseJsonObject(r);
-                                var res2 = string.Join("/", res1);
-                                result.Add(new Tuple<string, string>("ClassObject", res2));
+                                var subValue = parseJsonObject(grandchild);
+                                var combinedValue = string.Join("/", subValue);
+                                result.Add(new Tuple<string, string>("ClassObject", combinedValue));
                             }
                             break;
                         }
@@ -183,7 +183,7 @@ namespace SimileWorkbench.Importer
 
         public ClassObject createNewObject(JObject objectValue, bool addToTree)
         {
-            ClassObject co = null;
+            ClassObject classObject = null;
             // A missing "ClassName" key gives null, and no class is built for that object.
             var className = objectValue["ClassName"]?.ToString();
             if (className == "EntityType")
@@ -192,14 +192,14 @@ namespace SimileWorkbench.Importer
             }
             if (className != null)
             {
-                co = new ClassObject(className, _parentViewModel.SimileClasses);
+                classObject = new ClassObject(className, _parentViewModel.SimileClasses);
             }
 
-            if (co != null)
+            if (classObject != null)
             {
-                foreach (var o in objectValue.Properties())
+                foreach (var property in objectValue.Properties())
                 {
-                    var type = o.Value.Type.ToString();
+                    var type = property.Value.Type.ToString();
                     switch (type)
                     {
                         case "Array":
@@ -207,23 +207,23 @@ namespace SimileWorkbench.Importer
                                 // The array is parsed again from its text, so the children are
                                 // copies and not the tokens of objectValue. Every element must be
                                 // an object or the cast throws.
-                                var propertyChildData = JArray.Parse(o.Value.ToString());
-                                foreach (JObject z in propertyChildData.Children())
+                                var propertyChildData = JArray.Parse(property.Value.ToString());
+                                foreach (JObject element in propertyChildData.Children())
                                 {
-                                    foreach (var c in z.Properties())
+                                    foreach (var childProperty in element.Properties())
                                     {
-                                        var childPropertyName = c.Name;
-                                        var childPropertyValue = c.Value.ToString();
-                                        var childType = c.Value.Type.ToString();
+                                        var childPropertyName = childProperty.Name;
+                                        var childPropertyValue = childProperty.Value.ToString();
+                                        var childType = childProperty.Value.Type.ToString();
                                         if (childType == "Object")
                                         {
-                                            var cObject = (JObject) c.Value;
+                                            var childObject = (JObject) childProperty.Value;
                                             // An empty nested object is skipped. A non-empty one
                                             // becomes a class but is not added to the imported
                                             // classes, and the value it returns is discarded.
-                                            if (cObject.Count != 0)
+                                            if (childObject.Count != 0)
                                             {
-                                                createNewObject(cObject, false);
+                                                createNewObject(childObject, false);
                                             }
                                         }
                                         else if (childType == "String")
@@ -246,7 +246,7 @@ namespace SimileWorkbench.Importer
                                             }
                                             // The mapped type goes first and the JSON key second,
                                             // so the key is used as the property name.
-                                            co.addProperty(childPropertyValue, childPropertyName);
+                                            classObject.addProperty(childPropertyValue, childPropertyName);
                                         }
                                         System.Console.WriteLine();
                                     }
@@ -259,9 +259,9 @@ namespace SimileWorkbench.Importer
 
             // A later class with the same ClassName replaces the earlier entry rather than
             // throwing.
-            if (addToTree && co != null)
-                _importedClassObjects[co.ClassName] = co;
-            return co;
+            if (addToTree && classObject != null)
+                _importedClassObjects[classObject.ClassName] = classObject;
+            return classObject;
         }
     }
 }
