@@ -75,11 +75,11 @@ namespace SimileWorkbench
             {
                 for (int i = 0; i < e.NewItems.Count; i++)
                 {
-                    MenuItem tempItem = new MenuItem();
-                    tempItem.Header = string.Format("Add New {0} Instance", (e.NewItems[i] as ClassObject).ClassName);
-                    tempItem.Command = _parentViewModel.AddNewObjectInstanceCommand;
-                    tempItem.CommandParameter = (e.NewItems[i] as ClassObject).ClassName;
-                    rootMenuItem.Items.Add(tempItem);
+                    MenuItem instanceMenuItem = new MenuItem();
+                    instanceMenuItem.Header = string.Format("Add New {0} Instance", (e.NewItems[i] as ClassObject).ClassName);
+                    instanceMenuItem.Command = _parentViewModel.AddNewObjectInstanceCommand;
+                    instanceMenuItem.CommandParameter = (e.NewItems[i] as ClassObject).ClassName;
+                    rootMenuItem.Items.Add(instanceMenuItem);
                 }
             }
             else if(e.Action == NotifyCollectionChangedAction.Remove)
@@ -90,9 +90,9 @@ namespace SimileWorkbench
                     // removed one is skipped.
                     for (int j = 0; j < rootMenuItem.Items.Count; j++)
                     {
-                        string temp = (e.OldItems[i] as ClassObject).ClassName;
+                        string removedClassName = (e.OldItems[i] as ClassObject).ClassName;
 
-                        if ((rootMenuItem.Items[j] as MenuItem).CommandParameter as string == temp)
+                        if ((rootMenuItem.Items[j] as MenuItem).CommandParameter as string == removedClassName)
                         {
                             rootMenuItem.Items.RemoveAt(j);
                         }
@@ -192,15 +192,15 @@ namespace SimileWorkbench
         {
             string type;
             string name;
-            foreach (ClassObjectMember x in newObject.ClassMembers)
+            foreach (ClassObjectMember member in newObject.ClassMembers)
             {
-                type = x.MemberType.ToString();
+                type = member.MemberType.ToString();
                 // Example: property "pos" with member "x" produces "pos. x", with a space after
                 // the dot.
-                name = propertyName + ". " + x.MemberName.ToString();
+                name = propertyName + ". " + member.MemberName.ToString();
 
-                ClassObjectMember temp = new ClassObjectMember(type, name, this);
-                _classMembers.Add(temp);   
+                ClassObjectMember flattenedMember = new ClassObjectMember(type, name, this);
+                _classMembers.Add(flattenedMember);   
             }
             _complexMembers.Add(newObject);
         }
@@ -218,24 +218,24 @@ namespace SimileWorkbench
 
                 // update any old assosiations with the old name
                 // starting with object names
-                ObjectInstancesContainer temp = _parent.ParentViewModel.ObjectInstancesContainer;
-                for(int i =0; i < temp.Objects.Count;i++)
+                ObjectInstancesContainer instances = _parent.ParentViewModel.ObjectInstancesContainer;
+                for(int i =0; i < instances.Objects.Count;i++)
                 {
-                    if (temp.Objects[i].ObjectType == oldName)
+                    if (instances.Objects[i].ObjectType == oldName)
                     {
-                        temp.Objects[i].ObjectType = _className;
+                        instances.Objects[i].ObjectType = _className;
                     }
                 }
                 // instance menu items
                 for (int i = 0; i < _parent.RootMenuItem.Items.Count; i++)
                 {
-                    MenuItem x = _parent.RootMenuItem.Items[i] as MenuItem;
-                    if (x != null)
+                    MenuItem menuItem = _parent.RootMenuItem.Items[i] as MenuItem;
+                    if (menuItem != null)
                     {
-                        if (x.CommandParameter as string == oldName)
+                        if (menuItem.CommandParameter as string == oldName)
                         {
-                            x.CommandParameter = _className;
-                            x.Header = string.Format("Add New {0} Instance", _className);
+                            menuItem.CommandParameter = _className;
+                            menuItem.Header = string.Format("Add New {0} Instance", _className);
                         }
                     }
                 }
@@ -306,9 +306,9 @@ namespace SimileWorkbench
 
         public void writeData(ref StreamWriter writer)
         {
-            string temp = "";
-            writeData(ref temp);
-            writer.Write(temp);
+            string output = "";
+            writeData(ref output);
+            writer.Write(output);
         }
 
         /// <summary>
