@@ -80,7 +80,7 @@ namespace SimileWorkbench
                     ClassObjectMember.MemberTypeDisplayStrings.Remove( this._enumName );
                 }
 
-                string tempName = this._enumName;
+                string oldName = this._enumName;
                 this._enumName = value;
                 // The new name is added even if it is already present, so two enums with the same
                 // name leave duplicate entries. A later rename of one of them removes only one
@@ -89,7 +89,7 @@ namespace SimileWorkbench
 
                 // Classes are told the old and new names so members typed with this enum can
                 // follow the rename.
-                this._parent.ParentViewModel.updateClassTypes( false, tempName, this._enumName );
+                this._parent.ParentViewModel.updateClassTypes( false, oldName, this._enumName );
             }
         }
 

@@ -133,9 +133,9 @@ namespace SimileWorkbench
         /// </summary>
         public void writeData(ref StreamWriter writer, string ruleName)
         {
-            string temp = "";
-            writeData(ref temp, ruleName);
-            writer.Write(temp);
+            string output = "";
+            writeData(ref output, ruleName);
+            writer.Write(output);
         }
 
         /// <summary>

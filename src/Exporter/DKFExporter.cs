@@ -174,12 +174,12 @@ namespace SimileWorkbench.Exporter
                 {
                     int startindex = line.IndexOf(" xmlns:p0");
 
-                    int index1 = line.IndexOf('"');
-                    if (index1 < 0)
+                    int firstQuote = line.IndexOf('"');
+                    if (firstQuote < 0)
                         break;
-                    int index2 = line.IndexOf('"', index1 + 1);
+                    int secondQuote = line.IndexOf('"', firstQuote + 1);
                     // With startindex -1 (no leading space), Remove throws.
-                    line = line.Remove(startindex, index2 - startindex + 1);
+                    line = line.Remove(startindex, secondQuote - startindex + 1);
 
                 }
                 contents = contents + line + '\n';

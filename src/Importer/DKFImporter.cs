@@ -122,13 +122,13 @@ namespace SimileWorkbench.Importer
                     // didn't find the rule, add it
                     if (!found)
                     {
-                        Rule tempRule = new Rule(_vm, null);
-                        tempRule.RuleName = allRules[i];
+                        Rule newRule = new Rule(_vm, null);
+                        newRule.RuleName = allRules[i];
                         if (endConceptNodeName.Replace(" ", string.Empty).Replace("_", string.Empty).ToLower() == nameToSearch)
                         {
-                            tempRule.EndConcept = true;
+                            newRule.EndConcept = true;
                         }
-                        _vm.Rules.Add(tempRule);
+                        _vm.Rules.Add(newRule);
                         _vm.OnPropertyChanged("SchemaViewCollection");
                     }
                 }
@@ -236,10 +236,10 @@ namespace SimileWorkbench.Importer
                     if (!foundRuleAlready)
                     {
                         // create new rule
-                        Rule tempNewRule = new Rule(_vm, null);
-                        tempNewRule.RuleName = ruleName;
-                        tempNewRule.DefaultAssessment = tempDefaultAssessment;
-                        _vm.Rules.Add(tempNewRule);
+                        Rule newRule = new Rule(_vm, null);
+                        newRule.RuleName = ruleName;
+                        newRule.DefaultAssessment = tempDefaultAssessment;
+                        _vm.Rules.Add(newRule);
                     }
                     // clear the rule name since the next case is not specific to rule but specific to tactic
                     ruleName = "";
